@@ -1,0 +1,10 @@
+namespace SDRSharp.BasebandRecorder
+{
+    using System.Windows.Forms;
+
+    public enum RecordingMode
+    {
+        Baseband,
+        Audio,
+    }
+}
