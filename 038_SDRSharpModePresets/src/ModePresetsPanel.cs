@@ -660,44 +660,9 @@ namespace SDRSharp.ModePresets
         #endregion
 
 
-        /// <summary>
-        /// Thresholds use the absolute value, and the sign is kept in the output. Separators follow
-        /// the current culture, so in en-US 12,500 gives "12.5 KHz" and 145,500,000 gives "145.500
-        /// MHz", or "145.5 MHz" with isRange. Exactly 1,500,000,000 still shows in MHz. Values
-        /// below 1000 are bare digits with no unit.
-        /// </summary>
         public static string GetFrequencyDisplay(long frequency, bool isRange = false)
         {
-            string toReturn;
-            long absFrequency = Math.Abs(frequency);
-            if (absFrequency == 0)
-            {
-                toReturn = "DC";
-            }
-            else if (absFrequency > 1500000000)
-            {
-                toReturn = string.Format("{0:#,0.000 000} GHz", frequency / 1000000000.0);
-            }
-            else if (absFrequency >= 30000000)
-            {
-                if (!isRange)
-                {
-                    toReturn = string.Format("{0:0,0.000###} MHz", frequency / 1000000.0);
-                }
-                else
-                {
-                    toReturn = string.Format("{0:0,0.######} MHz", frequency / 1000000.0);
-                }
-            }
-            else if (absFrequency >= 1000)
-            {
-                toReturn = string.Format("{0:#,#.###} KHz", frequency / 1000.0);
-            }
-            else
-            {
-                toReturn = frequency.ToString();
-            }
-            return toReturn;
+            return Utils.GetFrequencyDisplay(frequency, isRange);
         }
 
         private void ConfigureOutToPanView()

@@ -39,42 +39,36 @@ public static partial class ThemeService
     /// <summary>
     /// These uxtheme functions are bound by ordinal number, not by exported name.
     /// </summary>
-    [LibraryImport("uxtheme.dll", EntryPoint = "#133")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    public static partial int AllowDarkModeForWindow(
+    [DllImport("uxtheme.dll", EntryPoint = "#133")]
+    public static extern int AllowDarkModeForWindow(
        nint hWnd,
        int allow
    );
 
-    [LibraryImport("uxtheme.dll", EntryPoint = "#135")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    public static partial int SetPreferredAppMode(
+    [DllImport("uxtheme.dll", EntryPoint = "#135")]
+    public static extern int SetPreferredAppMode(
     int preferredAppMode
    );
 
-    [LibraryImport("uxtheme.dll", EntryPoint = "#136")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    public static partial void FlushMenuThemes();
+    [DllImport("uxtheme.dll", EntryPoint = "#136")]
+    public static extern void FlushMenuThemes();
 
     public const uint WM_THEMECHANGED = 0x031A;
-    [LibraryImport("user32.dll")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    public static partial nint SendMessageW(
+    [DllImport("user32.dll")]
+    public static extern nint SendMessageW(
         nint hWnd,
         uint Msg,
         nint wParam,
         nint lParam
     );
 
-    [LibraryImport("uxtheme.dll")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    public static partial nint SetThemeAppProperties(
+    [DllImport("uxtheme.dll")]
+    public static extern nint SetThemeAppProperties(
     uint dwFlags
 );
 
-    [LibraryImport("dwmapi.dll")]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall), typeof(CallConvSuppressGCTransition)])]
-    private static partial int DwmSetWindowAttribute(
+    [DllImport("dwmapi.dll")]
+    private static extern int DwmSetWindowAttribute(
         nint hwnd,
         int attr,
         ref int attrValue,
@@ -111,9 +105,8 @@ public static partial class ThemeService
                System.Environment.OSVersion.Version.Build >= build;
     }
 
-    [LibraryImport("uxtheme.dll", StringMarshalling = StringMarshalling.Utf16)]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvStdcall)])]
-    private static partial int SetWindowTheme(
+    [DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+    private static extern int SetWindowTheme(
         nint hWnd,
         string appname,
         string idlist
@@ -148,6 +141,20 @@ public static partial class ThemeService
             foreach (Control control in gui.Controls)  
             {
                 ApplyThemeToGui(control, darkMode);
+            }
+        }
+    }
+
+    public static void ApplyThemeToGui(Control gui, bool darkMode, bool recursive = false)
+    {
+        gui.BackColor = darkMode ? DarkPanelColor : LightPanelColor;
+        gui.ForeColor = darkMode ? DarkTextColor : LightTextColor;
+
+        if (recursive)
+        {
+            foreach (Control control in gui.Controls)
+            {
+                ApplyThemeToGui(control, darkMode, recursive);
             }
         }
     }

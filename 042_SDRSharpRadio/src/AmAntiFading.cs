@@ -10,21 +10,14 @@ public partial class AmAntiFading : IDisposable
 
     private IntPtr _instance;
 
-    /// <summary>
-    /// With SuppressGCTransition the native routines must return quickly and never call back into
-    /// managed code.
-    /// </summary>
-    [LibraryImport(SharkLibrary)]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvCdecl), typeof(CallConvSuppressGCTransition)])]
-    private static partial IntPtr am_antifading_create(int fft_size);
+    [DllImport(SharkLibrary, CallingConvention = CallingConvention.Cdecl)]
+    private static extern IntPtr am_antifading_create(int fft_size);
 
-    [LibraryImport(SharkLibrary)]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvCdecl), typeof(CallConvSuppressGCTransition)])]
-    private static partial void am_antifading_destroy(IntPtr instance);
+    [DllImport(SharkLibrary, CallingConvention = CallingConvention.Cdecl)]
+    private static extern void am_antifading_destroy(IntPtr instance);
 
-    [LibraryImport(SharkLibrary)]
-    [UnmanagedCallConv(CallConvs = [typeof(CallConvCdecl), typeof(CallConvSuppressGCTransition)])]
-    private static unsafe partial void am_antifading_process(IntPtr instance, Complex* buffer, int length);
+    [DllImport(SharkLibrary, CallingConvention = CallingConvention.Cdecl)]
+    private static unsafe extern void am_antifading_process(IntPtr instance, Complex* buffer, int length);
 
     public AmAntiFading(int fftSize = 4096)
     {

@@ -89,9 +89,9 @@ namespace SDRSharp.Radio
         {
             // The level is clamped between the -100 dB ratio and 1, so _fixedGain never drops
             // below 1. The threshold is set directly, so the buffers and current level are kept.
-            _thresholdFactor = Math.Min(1.0f, MathF.Max(Fourier.DecibelToVoltageRatio(-100), _peakAverage));
+            _thresholdFactor = Math.Min(1.0f, Math.Max(Fourier.DecibelToVoltageRatio(-100), _peakAverage));
             _fixedGain = 1.0f / _thresholdFactor;
-            _threshold = 20.0f * MathF.Log10(_thresholdFactor);
+            _threshold = 20.0f * (float)Math.Log10(_thresholdFactor);
         }
 
         private void Configure(bool resetBuffers)

@@ -16,19 +16,15 @@ namespace SDRSharp.Radio
         private UnsafeBuffer _workBuffer;
 
         [DllImport(SharkLibrary, EntryPoint = "FourierForwardTransform", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [SuppressGCTransition]
         private static unsafe extern void FourierForwardTransform(IntPtr plan, Complex* input, Complex* output, Complex* work);
 
         [DllImport(SharkLibrary, EntryPoint = "FourierBackwardTransform", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [SuppressGCTransition]
         private static unsafe extern void FourierBackwardTransform(IntPtr plan, Complex* input, Complex* output, Complex* work);
 
         [DllImport(SharkLibrary, EntryPoint = "FourierCreatePlan", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [SuppressGCTransition]
         private static extern IntPtr FourierCreatePlan(int size);
 
         [DllImport(SharkLibrary, EntryPoint = "FourierDestroyPlan", ExactSpelling = true, CallingConvention = CallingConvention.Cdecl)]
-        [SuppressGCTransition]
         private static extern void FourierDestroyPlan(IntPtr plan);
 
         public unsafe DFT(int size)

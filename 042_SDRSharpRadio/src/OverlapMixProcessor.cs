@@ -66,6 +66,16 @@ public abstract partial class OverlapMixProcessor : IDisposable
         GC.SuppressFinalize(this);
     }
 
+    protected virtual void Dispose(bool disposing)
+    {
+        if (!disposedValue)
+        {
+            fft_processor_destroy(_processor);
+            _gcHandle.Free();
+            disposedValue = true;
+        }
+    }
+
     public unsafe void Process(Complex* buffer, int length)
     {
         fft_processor_process_complex(_processor, buffer, length);
