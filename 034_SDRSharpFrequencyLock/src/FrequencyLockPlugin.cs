@@ -30,7 +30,7 @@ namespace SDRSharp.FrequencyLock
             get { return true; }
         }
 
-        public UserControl GuiControl
+        public UserControl Gui
         {
             get { return _guiControl; }
         }
