@@ -51,8 +51,8 @@ namespace SDRSharp.Host
         public bool SourceIsTunable => Source is ITunableSource;
         public bool SourceIsComplex => true;
         public int IFOffset => Source is IFrontendOffset offset ? offset.Offset : 0;
-        public int RFBandwidth => (int)_pipeline.SourceSampleRate;
-        public int RFDisplayBandwidth => (int)_pipeline.SourceSampleRate;
+        public int RFBandwidth => (int)((Source as IIQStreamController)?.Samplerate ?? 0);
+        public int RFDisplayBandwidth => RFBandwidth;
 
         public DetectorType DetectorType { get => Get(DetectorType.NFM); set => Set(value); }
         public int FilterBandwidth { get => Get(12500); set => Set(value); }

@@ -43,8 +43,6 @@ namespace SDRSharp.Host
             _control = control;
         }
 
-        public double SourceSampleRate => _rate;
-
         public float Snr { get; private set; }
 
         public void Register(object hook, ProcessorType type)
