@@ -14,9 +14,10 @@ namespace SDRSharp.WAVPlayer
     public unsafe class WAVFileIO : IFrontendController, IIQStreamController, IConfigurationPanelProvider
     {
         /// <summary>
-        /// One block is this part of a second: 10 ms.
+        /// One block is this part of a second: 50 ms, so that a stream hook gets a few thousand
+        /// samples at a time, as the DCS decoder needs.
         /// </summary>
-        private const int BlocksPerSecond = 100;
+        private const int BlocksPerSecond = 20;
 
         private const string FileFilter = "IQ files (*.wav;*.rf64;*.iq;*.raw;*.bin)|*.wav;*.rf64;*.iq;*.raw;*.bin|All files (*.*)|*.*";
 
