@@ -65,6 +65,7 @@ namespace SDRSharp.DCSDecoder
             muteCheckBox.Enabled = false;
             _audioProcessor.Enabled = false;
             displayUpdateTimer.Enabled = false;
+            Reset();
         }
 
         /// <summary>
