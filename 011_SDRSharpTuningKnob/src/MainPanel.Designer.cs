@@ -180,7 +180,7 @@ namespace SDRSharp.TuningKnob
             set
             {
                 var eventHandler = new global::System.EventHandler(KnobControl1_Load);
-                var rotationDirectionEventHandler = new global::SDRSharp.TuningKnob.KnobControl.RotationDirectionEventHandler((EncoderDirectionType RotationChangedEventHandler) =>
+                var rotationDirectionEventHandler = new global::SDRSharp.TuningKnob.KnobControl.RotationDirectionChangedEventHandler((EncoderDirectionType RotationChangedEventHandler) =>
                 {
                     KnobControl1_RotationChanged(RotationChangedEventHandler);
                 });
@@ -190,7 +190,7 @@ namespace SDRSharp.TuningKnob
                 if (knobControlLocal is not null)
                 {
                     knobControlLocal.Load -= eventHandler;
-                    knobControlLocal.RotationDirection -= rotationDirectionEventHandler;
+                    knobControlLocal.RotationDirectionChanged -= rotationDirectionEventHandler;
                     knobControlLocal.ResolutionChanged -= resolutionChangedEventHandler;
                     knobControlLocal.MouseEnter -= eventHandler1;
                 }
@@ -200,7 +200,7 @@ namespace SDRSharp.TuningKnob
                 if (knobControlLocal is not null)
                 {
                     knobControlLocal.Load += eventHandler;
-                    knobControlLocal.RotationDirection += rotationDirectionEventHandler;
+                    knobControlLocal.RotationDirectionChanged += rotationDirectionEventHandler;
                     knobControlLocal.ResolutionChanged += resolutionChangedEventHandler;
                     knobControlLocal.MouseEnter += eventHandler1;
                 }

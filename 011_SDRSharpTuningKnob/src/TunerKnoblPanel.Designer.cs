@@ -8,6 +8,7 @@ using System.Drawing;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic.CompilerServices;
+using Utils = SDRSharp.Radio.Utils;
 
 namespace SDRSharp.TuningKnob
 {

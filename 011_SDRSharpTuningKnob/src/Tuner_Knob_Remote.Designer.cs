@@ -132,7 +132,7 @@ namespace SDRSharp.TuningKnob
 			this.Button11.MouseHover += this.Button11_MouseHover;
 			this.Button12.Click += this.Button12_Click;
 			this.Button12.MouseHover += this.Button12_MouseHover;
-			this.KnobControl1.RotationDirection += this.KnobControl1_RotationDirection;
+			this.KnobControl1.RotationDirectionChanged += this.KnobControl1_RotationDirection;
 			this.KnobControl1.ResolutionChanged += this.KnobControl1_ResolutionChanged;
 			this.Panel1.SuspendLayout();
 			this.GroupBox2.SuspendLayout();

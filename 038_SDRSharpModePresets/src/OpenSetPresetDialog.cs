@@ -115,6 +115,9 @@ namespace SDRSharp.ModePresets
             useFilterBandWidthCheckBox.Checked = _presets[_currentPresetIdx].UseFilterBandwidth;
             filterBandwidthNumericUpDown.Value = _presets[_currentPresetIdx].FilterBandwidth;
 
+            useFilterOrderCheckBox.Checked = _presets[_currentPresetIdx].UseFilterOrder;
+            filterOrderNumericUpDown.Value = _presets[_currentPresetIdx].FilterOrder;
+
             useSquelchCheckBox.Checked = _presets[_currentPresetIdx].UseSquelch;
             squelchEnableCheckBox.Checked = _presets[_currentPresetIdx].SquelchEnable;
             squelchThresholdNumericUpDown.Value = _presets[_currentPresetIdx].SquelchThreshold;
