@@ -32,6 +32,11 @@ namespace SDRSharp.Host
                         return;
                 }
             }
+            // The host's list of tuning steps lives in its settings, where plug-ins read it (038).
+            if (Radio.Utils.GetStringSetting("stepSizes", null) == null)
+            {
+                Radio.Utils.SaveSetting("stepSizes", "1 Hz,5 Hz,10 Hz,50 Hz,100 Hz,500 Hz,1 kHz,2.5 kHz,5 kHz,6.25 kHz,8.33 kHz,9 kHz,10 kHz,12.5 kHz,20 kHz,25 kHz,50 kHz,100 kHz,200 kHz,500 kHz,1 MHz");
+            }
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new MainForm(plugins, source, iqFile));
