@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace CS.RLog
 {
     internal static class RLog

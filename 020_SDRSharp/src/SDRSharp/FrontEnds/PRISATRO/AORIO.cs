@@ -1,3 +1,4 @@
+using System;
 using CS.RLog;
 using SDRSharp.Common;
 using SDRSharp.Radio;

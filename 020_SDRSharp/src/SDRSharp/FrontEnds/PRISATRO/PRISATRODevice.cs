@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.InteropServices;
 using CS.RLog;
 using SDRSharp.Common;
