@@ -42,13 +42,7 @@ namespace SDRSharp.Host
             Controls.Add(_toolbar);
             _control.AttachAnalyzer(_analyzer);
             _control.FrontControlHost = DockFrontControl;
-            _control.PropertyChanged += (s, e) =>
-            {
-                if (IsHandleCreated)
-                {
-                    BeginInvoke(new Action(ShowState));
-                }
-            };
+            _control.PropertyChanged += (s, e) => ShowStateLater();
             _playButton.Click += (s, e) => Toggle();
             _frequency.ValueChanged += (s, e) => Apply(() => _control.Frequency = (long)_frequency.Value);
             _center.ValueChanged += (s, e) => Apply(() => _control.CenterFrequency = (long)_center.Value);
@@ -81,13 +75,23 @@ namespace SDRSharp.Host
                 return;
             }
             var source = PluginLoader.Create<IFrontendController>(types[0]);
-            (source as IControlAwareObject)?.SetControl(_control);
             if (iqFile != null)
             {
                 IQFile.Open(source, Path.GetFullPath(iqFile));
             }
-            _control.Source = source;
+            try
+            {
+                _control.OpenSource(source);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("Source " + types[0].Name + " failed to open: " + e.Message);
+            }
             _control.SourceName = types[0].Name;
+            if (source is ISampleRateChangeSource rateSource)
+            {
+                rateSource.SampleRateChanged += (s, e) => ShowStateLater();
+            }
             AddTab("Source", (source as IConfigurationPanelProvider)?.Gui);
         }
 
@@ -142,6 +146,14 @@ namespace SDRSharp.Host
             }
         }
 
+        private void ShowStateLater()
+        {
+            if (IsHandleCreated)
+            {
+                BeginInvoke(new Action(ShowState));
+            }
+        }
+
         /// <summary>
         /// Shows the control's state in the window's controls and the spectrum.
         /// </summary>
@@ -166,6 +178,7 @@ namespace SDRSharp.Host
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             _control.StopRadio();
+            _control.Source?.Close();
             foreach (var plugin in _plugins)
             {
                 try

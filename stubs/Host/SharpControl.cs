@@ -41,8 +41,37 @@ namespace SDRSharp.Host
 
         internal StreamPipeline Pipeline => _pipeline;
 
-        public long Frequency { get => Get(100000000L); set => Set(value); }
-        public long CenterFrequency { get => Get(100000000L); set => Set(value); }
+        /// <summary>
+        /// With a tunable source, a frequency outside its band moves the centre there first.
+        /// </summary>
+        public long Frequency
+        {
+            get => Get(100000000L);
+            set
+            {
+                if (SourceIsTunable && Math.Abs(value - CenterFrequency) > RFBandwidth / 2)
+                {
+                    CenterFrequency = value;
+                }
+                Set(value);
+            }
+        }
+
+        /// <summary>
+        /// The frequency a tunable source is tuned to; each set is sent to it.
+        /// </summary>
+        public long CenterFrequency
+        {
+            get => Get(100000000L);
+            set
+            {
+                Set(value);
+                if (Source is ITunableSource tunable)
+                {
+                    tunable.Frequency = value;
+                }
+            }
+        }
         public bool CenterFrequencyIsLocked { get => Get(false); set => Set(value); }
         public long FrequencyShift { get => Get(0L); set => Set(value); }
         public bool FrequencyShiftEnabled { get => Get(false); set => Set(value); }
@@ -92,13 +121,29 @@ namespace SDRSharp.Host
 
         public string SourceName { get => Get(""); set => Set(value); }
 
+        /// <summary>
+        /// Makes the front-end the IQ source, as the host does when one is chosen: hands it this
+        /// control, opens it, and tunes to the frequency it opened at.
+        /// </summary>
+        public void OpenSource(IFrontendController source)
+        {
+            (source as IControlAwareObject)?.SetControl(this);
+            Source = source;
+            source.Open();
+            if (source is ITunableSource tunable)
+            {
+                var frequency = tunable.Frequency;
+                CenterFrequency = frequency;
+                Frequency = frequency;
+            }
+        }
+
         public unsafe void StartRadio()
         {
             if (IsPlaying || Source == null)
             {
                 return;
             }
-            Source.Open();
             _pipeline.Start();
             Source.Start(_pipeline.ProcessIQ);
             IsPlaying = true;
