@@ -177,7 +177,7 @@ namespace SDRSharp.Tests
             Find<RadioButton>(io, "RB_Ant2").Checked = true;
             var rates = Find<DoubleBufferedComboBox>(io, "spanComboBox");
             rates.SelectedIndex = rates.Items.Cast<object>().Select(x => x.ToString()).ToList().IndexOf("281 ksps");
-            io.SharpControl.Frequency = 7190000;
+            io.SharpControl.Frequency = 2400000000;
             io.Close();
 
             AORIO second;
@@ -200,8 +200,8 @@ namespace SDRSharp.Tests
             again.Close();
 
             Assert.Equal(new[] { other, "False", "1125000", "7200000" }, secondModel);
-            Assert.Equal(new[] { Model, "True", "281250", "7190000" }, firstModel);
-            Assert.Equal(7190000, control.CenterFrequency);
+            Assert.Equal(new[] { Model, "True", "281250", "2400000000" }, firstModel);
+            Assert.Equal(2400000000, control.CenterFrequency);
         }
 
         [Fact]

@@ -143,7 +143,7 @@ namespace SDRSharp.FrontEnds.PRISATRO
 
             // Restores the last frequency saved for this model, defaulting to 7200000 on first
             // use.
-            _owner.SharpControl.Frequency = (uint)GetIntSettingPerModel(_device.ModelName, "frequency", 7200000);
+            _owner.SharpControl.Frequency = Utils.GetLongSetting($"prisatro.{_device.ModelName}.frequency", 7200000);
             LB_Model.Text = _device.ModelName;
 
             spanComboBox.SelectedIndexChanged -= spanComboBox_SelectedIndexChanged;
