@@ -58,7 +58,8 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// The frequency a tunable source is tuned to; each set is sent to it.
+        /// The frequency a tunable source is tuned to; each set sends it (as PropertyChanged's
+        /// handlers leave it) to the source.
         /// </summary>
         public long CenterFrequency
         {
@@ -68,7 +69,7 @@ namespace SDRSharp.Host
                 Set(value);
                 if (Source is ITunableSource tunable)
                 {
-                    tunable.Frequency = value;
+                    tunable.Frequency = CenterFrequency;
                 }
             }
         }
