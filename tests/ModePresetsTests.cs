@@ -419,7 +419,7 @@ namespace SDRSharp.Tests
         {
             var control = HostTests.StartedControl(out _);
             control.CenterFrequency = 145000000;
-            control.Frequency = 145525000;
+            control.Frequency = 145010000;
             var panel = Show(control, out _);
 
             Edit(panel, 1, dialog =>
@@ -428,7 +428,7 @@ namespace SDRSharp.Tests
                 MouseUp(frequency, MouseButtons.Right, frequency.Width - 40);
                 Assert.Equal(415000000, frequency.Value);
                 MouseUp(frequency, MouseButtons.Right, frequency.Width - 8);
-                Assert.Equal(145525000, frequency.Value);
+                Assert.Equal(145010000, frequency.Value);
                 Find<CheckBox>(dialog, "frequencyAsCenterCheckBox").Checked = true;
                 MouseUp(frequency, MouseButtons.Right, frequency.Width - 8);
                 Assert.Equal(145000000, frequency.Value);
