@@ -146,7 +146,7 @@ namespace SDRSharp.OutMPX
             // 
             // startButton
             // 
-            startButton.Location = new Point(6, 70);
+            startButton.Location = new Point(6, 78);
             startButton.Name = "startButton";
             startButton.Size = new Size(75, 23);
             startButton.TabIndex = 2;
@@ -156,14 +156,14 @@ namespace SDRSharp.OutMPX
             // bufferProgressBar
             // 
             bufferProgressBar.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            bufferProgressBar.Location = new Point(90, 72);
+            bufferProgressBar.Location = new Point(90, 80);
             bufferProgressBar.Name = "bufferProgressBar";
             bufferProgressBar.Size = new Size(114, 18);
             // 
             // lostBuffersLabel
             // 
             lostBuffersLabel.AutoSize = true;
-            lostBuffersLabel.Location = new Point(6, 100);
+            lostBuffersLabel.Location = new Point(6, 108);
             lostBuffersLabel.Name = "lostBuffersLabel";
             lostBuffersLabel.Text = "Lost buffers: 0";
             // 
@@ -184,7 +184,7 @@ namespace SDRSharp.OutMPX
             Controls.Add(bufferProgressBar);
             Controls.Add(lostBuffersLabel);
             Name = "OutMPXPanel";
-            Size = new Size(210, 122);
+            Size = new Size(210, 130);
             ((ISupportInitialize)gainTrackBar).EndInit();
             ResumeLayout(false);
             PerformLayout();

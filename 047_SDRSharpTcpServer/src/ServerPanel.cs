@@ -176,7 +176,7 @@ namespace SDRSharp.TcpServer
             // autoGainCheckBox
             // 
             autoGainCheckBox.AutoSize = true;
-            autoGainCheckBox.Location = new Point(6, 62);
+            autoGainCheckBox.Location = new Point(6, 76);
             autoGainCheckBox.Name = "autoGainCheckBox";
             autoGainCheckBox.TabIndex = 3;
             autoGainCheckBox.Text = "Automatic gain";
@@ -185,20 +185,20 @@ namespace SDRSharp.TcpServer
             // clientsLabel
             // 
             clientsLabel.AutoSize = true;
-            clientsLabel.Location = new Point(6, 90);
+            clientsLabel.Location = new Point(6, 104);
             clientsLabel.Name = "clientsLabel";
             clientsLabel.Text = "Clients: 0";
             // 
             // bufferProgressBar
             // 
-            bufferProgressBar.Location = new Point(125, 88);
+            bufferProgressBar.Location = new Point(125, 102);
             bufferProgressBar.Name = "bufferProgressBar";
             bufferProgressBar.Size = new Size(79, 18);
             // 
             // lostBuffersLabel
             // 
             lostBuffersLabel.AutoSize = true;
-            lostBuffersLabel.Location = new Point(6, 112);
+            lostBuffersLabel.Location = new Point(6, 126);
             lostBuffersLabel.Name = "lostBuffersLabel";
             lostBuffersLabel.Text = "Lost buffers: 0";
             // 
@@ -222,7 +222,7 @@ namespace SDRSharp.TcpServer
             Controls.Add(bufferProgressBar);
             Controls.Add(lostBuffersLabel);
             Name = "ServerPanel";
-            Size = new Size(210, 134);
+            Size = new Size(210, 148);
             ((ISupportInitialize)portNumericUpDown).EndInit();
             ((ISupportInitialize)gainTrackBar).EndInit();
             ResumeLayout(false);
