@@ -1,0 +1,87 @@
+// Stand-in for Telerik.WinControls.UI's RadLabel, RadCheckBox, RadButton and RadSpinEditor (Telerik
+// UI for WinForms, which no registry serves): the Windows Forms label, check box, button and
+// numeric up-down with the members the plug-ins call.
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace Telerik.WinControls.UI
+{
+    public class RadLabel : Label, ISupportInitialize
+    {
+        public RadLabel()
+        {
+            AutoSize = true;
+        }
+
+        public ContentAlignment TextAlignment
+        {
+            get => TextAlign;
+            set => TextAlign = value;
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+    }
+
+    public class RadCheckBox : CheckBox, ISupportInitialize
+    {
+        public RadCheckBox()
+        {
+            AutoSize = true;
+        }
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+    }
+
+    public class RadButton : Button, ISupportInitialize
+    {
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
+    }
+
+    /// <summary>
+    /// A numeric up-down; NullableValue is its Value.
+    /// </summary>
+    public class RadSpinEditor : NumericUpDown
+    {
+        public HorizontalAlignment TextAlignment
+        {
+            get => TextAlign;
+            set => TextAlign = value;
+        }
+
+        public decimal? NullableValue
+        {
+            get => Value;
+            set => Value = value ?? Minimum;
+        }
+    }
+
+    /// <summary>
+    /// A table layout panel drawn double-buffered.
+    /// </summary>
+    public class DoubleBufferedTableLayoutPanel : TableLayoutPanel
+    {
+        public DoubleBufferedTableLayoutPanel()
+        {
+            DoubleBuffered = true;
+        }
+    }
+}
