@@ -229,13 +229,19 @@ namespace SDRSharp.Host
             }));
         }
 
+        /// <summary>
+        /// A hook gets SampleRate when the rate changes: a processor rebuilds its filters on each set.
+        /// </summary>
         private void Run(ProcessorType type, Complex* buffer, int length, double rate)
         {
             foreach (var hook in Hooks(type))
             {
                 if (hook is IIQProcessor processor)
                 {
-                    processor.SampleRate = rate;
+                    if (processor.SampleRate != rate)
+                    {
+                        processor.SampleRate = rate;
+                    }
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
@@ -250,7 +256,10 @@ namespace SDRSharp.Host
             {
                 if (hook is IRealProcessor processor)
                 {
-                    processor.SampleRate = rate;
+                    if (processor.SampleRate != rate)
+                    {
+                        processor.SampleRate = rate;
+                    }
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
