@@ -62,8 +62,9 @@ namespace SDRSharp.Host
                         continue;
                     }
                     plugin.Initialize(control);
-                    (plugin as ICanLazyLoadGui)?.LoadGui();
+                    // Settings first: a panel shows the values its plug-in holds when it is built.
                     (plugin as ISupportSettings)?.LoadSettings();
+                    (plugin as ICanLazyLoadGui)?.LoadGui();
                 }
                 catch (Exception e)
                 {
