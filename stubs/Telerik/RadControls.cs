@@ -36,6 +36,16 @@ namespace Telerik.WinControls.UI
             AutoSize = true;
         }
 
+        /// <summary>
+        /// Set through CheckState, so CheckStateChanged follows (Mono's CheckBox raises only
+        /// CheckedChanged when Checked is set).
+        /// </summary>
+        public new bool Checked
+        {
+            get => base.Checked;
+            set => CheckState = value ? CheckState.Checked : CheckState.Unchecked;
+        }
+
         public void BeginInit()
         {
         }
