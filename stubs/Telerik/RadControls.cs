@@ -71,11 +71,11 @@ namespace Telerik.WinControls.UI
     /// </summary>
     public class RadSpinEditor : NumericUpDown
     {
-        public HorizontalAlignment TextAlignment
-        {
-            get => TextAlign;
-            set => TextAlign = value;
-        }
+        /// <summary>
+        /// Kept only: the number stays left-aligned, as Mono draws right-aligned text under the
+        /// up-down buttons.
+        /// </summary>
+        public HorizontalAlignment TextAlignment { get; set; }
 
         public decimal? NullableValue
         {
