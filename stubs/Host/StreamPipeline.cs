@@ -235,7 +235,11 @@ namespace SDRSharp.Host
             {
                 if (hook is IIQProcessor processor)
                 {
-                    processor.SampleRate = rate;
+                    // Set only when it changes: hooks rebuild their filters on every set.
+                    if (processor.SampleRate != rate)
+                    {
+                        processor.SampleRate = rate;
+                    }
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
@@ -250,7 +254,11 @@ namespace SDRSharp.Host
             {
                 if (hook is IRealProcessor processor)
                 {
-                    processor.SampleRate = rate;
+                    // Set only when it changes: hooks rebuild their filters on every set.
+                    if (processor.SampleRate != rate)
+                    {
+                        processor.SampleRate = rate;
+                    }
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
