@@ -94,8 +94,9 @@ namespace SDRSharp.DAP
         }
 
         /// <summary>
-        /// Converts Hz to FFT bins, truncated toward zero. At 48000 Hz, 1000 Hz gives 4096 / 48000
-        /// * 1000 = 85.3, which becomes 85.
+        /// Converts Hz to FFT bins, truncated toward zero. The filtered audio interleaves two
+        /// channels, so a frame spans twice the sample rate: at 48000 Hz, 1000 Hz gives 4096 / 96000
+        /// * 1000 = 42.7, which becomes 42.
         /// </summary>
         public int FrequencyToBins(int frequency)
         {
@@ -103,7 +104,7 @@ namespace SDRSharp.DAP
             if (_sampleRate == 0)
                 return 0;
 
-            return (int) (FFTSize / _sampleRate * frequency );
+            return (int) (FFTSize / (2 * _sampleRate) * frequency );
         }
     }
 }

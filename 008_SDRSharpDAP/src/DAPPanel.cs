@@ -42,6 +42,7 @@ namespace SDRSharp.DAP
             squelchEnableCheckBox_CheckedChanged(null, null);
             thresholdTrackBar.Value = Utils.GetIntSetting("AlternativeSquelchThreshold", 10);
             thresholdTrackBar_Scroll(null, null);
+            inverterTrackBar_Scroll(null, null);
             _debugTime = Utils.GetBooleanSetting("DebugVfoProcessTime");
             _audioProcessor.DebugTime = _debugTime;
             // Controls start disabled; a later StartRadio enables them once playback and detector

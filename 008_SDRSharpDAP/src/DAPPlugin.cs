@@ -23,7 +23,7 @@ namespace SDRSharp.DAP
             get { return true; }
         }
 
-        public UserControl GuiControl
+        public UserControl Gui
         {
             get { return _guiControl; }
         }
