@@ -19,7 +19,7 @@ namespace SDRSharp.DigitalAudioProcessor
 
 		public bool HasGui { get { return true; } }
 
-		public UserControl GuiControl
+		public UserControl Gui
 		{
 			get { return this._guiControl; }
 		}
