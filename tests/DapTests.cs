@@ -77,22 +77,21 @@ namespace SDRSharp.Tests
             File.Delete(file);
             var slider = Find<TrackBar>(plugin, "inverterTrackBar");
             var box = Find<CheckBox>(plugin, "inverterCheckBox");
-            _control.Frequency = 145500000;
             box.Checked = true;
             slider.Value = 2500;
             typeof(TrackBar).GetMethod("OnScroll", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(slider, new object[] { EventArgs.Empty });
 
-            _control.Frequency = 145512500;
+            _control.Frequency = 100012500;
             Assert.False(box.Checked);
             slider.Value = 1000;
-            _control.Frequency = 145500000;
+            _control.Frequency = 100000000;
             Assert.True(box.Checked);
             Assert.Equal(2500, slider.Value);
 
             plugin.Close();
             var stored = new SettingsPersister().ReadStoredFrequencies();
             File.Delete(file);
-            Assert.Equal(new[] { "145500000 2500" }, stored.Select(e => e.Frequency + " " + e.Tone));
+            Assert.Equal(new[] { "100000000 2500" }, stored.Select(e => e.Frequency + " " + e.Tone));
         }
 
         [Fact]

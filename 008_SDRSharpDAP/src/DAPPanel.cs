@@ -24,6 +24,7 @@ namespace SDRSharp.DAP
             InitializeComponent();
             _audioProcessor = audioProcessor;
             _control = control;
+            _frequency = _control.Frequency;
             _control.PropertyChanged += PropertyChangedHandler;
             _settingsPersister = new SettingsPersister();
             _entries = _settingsPersister.ReadStoredFrequencies();
