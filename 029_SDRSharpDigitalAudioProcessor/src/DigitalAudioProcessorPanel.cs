@@ -218,7 +218,7 @@ namespace SDRSharp.DigitalAudioProcessor
             savePresetButton = new Button { Name = "savePresetButton", Text = "Save", Location = new Point(120, 89), Width = 45 };
             deletePresetButton = new Button { Name = "deletePresetButton", Text = "Delete", Location = new Point(168, 89), Width = 50 };
             spectrumAfterCheckBox = new CheckBox { Name = "spectrumAfterCheckBox", Text = "Spectrum after filter", AutoSize = true, Location = new Point(6, 120) };
-            spectrumPictureBox = new PictureBox { Name = "spectrumPictureBox", BackColor = Color.Black, Location = new Point(6, 146), Size = new Size(212, 100), Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
+            spectrumPictureBox = new PictureBox { Name = "spectrumPictureBox", BackColor = Color.Black, Location = new Point(6, 146), Size = new Size(212, 100) };
             spectrumTimer = new Timer { Interval = 100 };
 
             filterEnableCheckBox.CheckedChanged += SettingsChanged;
@@ -228,6 +228,8 @@ namespace SDRSharp.DigitalAudioProcessor
             deemphFormComboBox.SelectedIndexChanged += SettingsChanged;
             spectrumAfterCheckBox.CheckedChanged += SettingsChanged;
             presetComboBox.SelectedIndexChanged += presetComboBox_SelectedIndexChanged;
+            // Picking the preset already shown changes no index, but applies it again.
+            presetComboBox.SelectionChangeCommitted += presetComboBox_SelectedIndexChanged;
             savePresetButton.Click += savePresetButton_Click;
             deletePresetButton.Click += deletePresetButton_Click;
             spectrumPictureBox.Paint += spectrumPictureBox_Paint;
