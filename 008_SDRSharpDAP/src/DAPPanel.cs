@@ -24,6 +24,7 @@ namespace SDRSharp.DAP
             InitializeComponent();
             _audioProcessor = audioProcessor;
             _control = control;
+            _frequency = _control.Frequency;
             _control.PropertyChanged += PropertyChangedHandler;
             _settingsPersister = new SettingsPersister();
             _entries = _settingsPersister.ReadStoredFrequencies();
@@ -42,6 +43,7 @@ namespace SDRSharp.DAP
             squelchEnableCheckBox_CheckedChanged(null, null);
             thresholdTrackBar.Value = Utils.GetIntSetting("AlternativeSquelchThreshold", 10);
             thresholdTrackBar_Scroll(null, null);
+            inverterTrackBar_Scroll(null, null);
             _debugTime = Utils.GetBooleanSetting("DebugVfoProcessTime");
             _audioProcessor.DebugTime = _debugTime;
             // Controls start disabled; a later StartRadio enables them once playback and detector
