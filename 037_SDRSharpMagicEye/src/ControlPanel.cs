@@ -46,7 +46,9 @@ namespace SDRSharp.MagicEye
         /// </summary>
         int strengthOld = 0;
         private Point eyeCenter;
-        public PropertyChangedEventHandler controlInterface_PropertyChanged { get; private set; }
+        private void controlInterface_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+        }
 
         private ComboBox MagicEyeTypecomboBox1;
         private TrackBar MagicEyeSizetrackBar1;
