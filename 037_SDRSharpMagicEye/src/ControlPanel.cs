@@ -97,7 +97,7 @@ namespace SDRSharp.MagicEye
             checkBoxSNRPanel.Checked = Utils.GetBooleanSetting("plugin.magiceye.snrpanel", true);
 
             int eyetype = Utils.GetIntSetting("plugin.magiceye.type", 1);
-            if ((eyetype < 0) || (eyetype > MagicEyeTypecomboBox1.Items.Count))
+            if ((eyetype < 0) || (eyetype >= MagicEyeTypecomboBox1.Items.Count))
             {
                 eyetype = 1;
                 Utils.SaveSetting("plugin.magiceye.type", eyetype);
@@ -111,7 +111,7 @@ namespace SDRSharp.MagicEye
                 Utils.SaveSetting("plugin.magiceye.size", eyesize);
             }
             int eyetransparency = Utils.GetIntSetting("plugin.magiceye.transparency", 190);
-            if ((eyetransparency < 0) || (eyetransparency > 254))
+            if ((eyetransparency < 25) || (eyetransparency > 255))
             {
                 eyetransparency = 190;
                 Utils.SaveSetting("plugin.magiceye.transparency", eyetransparency);
@@ -1877,8 +1877,8 @@ namespace SDRSharp.MagicEye
                     }
 
                     // ******* needle movement right/left limit  *******
-                    if (angleOldPoint < 218) { anglePoint = 218; }
-                    if (angleOldPoint > 322) { anglePoint = 322; }
+                    if (anglePoint < 218) { anglePoint = 218; }
+                    if (anglePoint > 322) { anglePoint = 322; }
 
                     // The next frame steps from this angle.
                     angleOldPoint = anglePoint;
