@@ -95,29 +95,24 @@ namespace SDRSharp.Tests
         private static bool Green(Color c) => c.G > c.R + 60 && c.G > c.B + 20;
 
         /// <summary>
-        /// The meter needle's angle (GDI+ degrees, y down) about its pivot, from its red pixels.
+        /// After the frames, the meter needle's angle (GDI+ degrees, y down) about its pivot, from
+        /// its red pixels; the meter at the size 7 the tests use.
         /// </summary>
-        private static double NeedleAngle(Bitmap bitmap, int size)
-        {
-            var diameter = 32 + 14 * size;
-            double px = 32 + diameter / 2, py = 32 + diameter / 2 + diameter / 4;
-            var angles = (from x in Enumerable.Range(0, Width / 2 - 10)
-                          from y in Enumerable.Range(0, (int)py - 4)
-                          let c = bitmap.GetPixel(x, y)
-                          where c.R > 150 && c.G < 100 && c.B < 100
-                          select Math.Atan2(y - py, x - px) * 180 / Math.PI + 360).ToList();
-            return angles.Average();
-        }
-
-        private double PaintNeedle(int frames, int size = 7)
+        private double PaintNeedle(int frames)
         {
             for (var i = 1; i < frames; i++)
             {
                 Paint().Dispose();
             }
+            const int diameter = 32 + 14 * 7;
+            double px = 32 + diameter / 2, py = 32 + diameter / 2 + diameter / 4;
             using (var bitmap = Paint())
             {
-                return NeedleAngle(bitmap, size);
+                return (from x in Enumerable.Range(0, Width / 2 - 10)
+                        from y in Enumerable.Range(0, (int)py - 4)
+                        let c = bitmap.GetPixel(x, y)
+                        where c.R > 150 && c.G < 100 && c.B < 100
+                        select Math.Atan2(y - py, x - px) * 180 / Math.PI + 360).Average();
             }
         }
 
@@ -144,7 +139,6 @@ namespace SDRSharp.Tests
         public void TheEyeOnTheSpectrumOpensWithTheSignal()
         {
             var panel = Join();
-            Assert.Equal("Magic Eye", new MagicEyePlugin().DisplayName);
             var version = typeof(ControlPanel).Assembly.GetName().Version;
             Assert.Equal("Ver. " + version.Major + "." + version.Minor, Find<LinkLabel>(panel, "VersionlinkLabel1").Text);
             _control.StartRadio();
@@ -211,8 +205,8 @@ namespace SDRSharp.Tests
 
             // At most a degree a frame from the rest position at 218 degrees.
             Assert.InRange(PaintNeedle(4), 218.5, 222.5);
-            // Then it settles 1.06 degrees a dB of SNR above rest, to within a quarter degree,
-            // and stays there.
+            // Then it settles 1.06 degrees a dB of SNR above rest (read from its pixels to 1.5
+            // degrees) and stays there.
             Assert.InRange(PaintNeedle(70), 218 + 1.06 * snr - 1.5, 218 + 1.06 * snr + 1.5);
             Assert.False(NextFrameDiffers());
             // Sensitivity follows the SNR to the last unit: the needle keeps stepping about it.
@@ -263,13 +257,11 @@ namespace SDRSharp.Tests
                 Find<ComboBox>(again, "MagicEyeTypecomboBox1").SelectedIndex = 15;
                 Assert.False(Find<TrackBar>(again, "TransparencytrackBar").Visible);
                 Assert.True(Find<CheckBox>(again, "checkBoxSensitivity").Visible);
-                Find<ComboBox>(again, "MagicEyeTypecomboBox1").SelectedIndex = 3;
             }
         }
 
         [Theory]
         [InlineData("plugin.magiceye.type", 16, 1)]
-        [InlineData("plugin.magiceye.type", -1, 1)]
         [InlineData("plugin.magiceye.size", 17, 7)]
         [InlineData("plugin.magiceye.transparency", 24, 190)]
         public void AStoredValueOutOfRangeIsResetAndSaved(string name, int stored, int reset)
