@@ -587,13 +587,12 @@ namespace SDRSharp.DSD
                 // a wrong folder.
                 var fullIpath = DsdPath.Remove(DsdPath.Length-12);
                
-                // With UseShellExecute true, WorkingDirectory is where the relative FileName is
-                // looked up, so the folder cut above decides which DSDPlus.exe runs.
+                // The program is the file checked above, started in its own folder.
                 _dsdProcess = new ProcessStartInfo
                 {
                     UseShellExecute = true,
                     WorkingDirectory = fullIpath,
-                    FileName = "DSDPlus.exe",
+                    FileName = DsdPath,
                     Arguments = " " + DsdArguments + " " + DsdAuxArguments
                 };
 
@@ -818,7 +817,7 @@ namespace SDRSharp.DSD
 
         private void audioDeviceComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            _player.DeviceIndex = ((AudioDevice)audioDeviceComboBox.SelectedItem).Index;
+            _player.DeviceIndex = (audioDeviceComboBox.SelectedItem as AudioDevice)?.Index ?? -1;
         }
 
         private void volumeTrackBar_Scroll(object sender, EventArgs e)
@@ -1191,7 +1190,7 @@ namespace SDRSharp.DSD
 
             DsdArguments = Utils.GetStringSetting("DSDInterface.Arguments", DefaultArguments);
             DsdAuxArguments = Utils.GetStringSetting("DSDInterface.AuxArguments", DefaultAuxArguments);
-            DsdPath = Utils.GetStringSetting("DSDInterface.Path", Path.GetDirectoryName(Application.ExecutablePath) + "\\dsd\\DSDPlus.exe");
+            DsdPath = Utils.GetStringSetting("DSDInterface.Path", Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "dsd", "DSDPlus.exe"));
             // Setting Value from code does not raise Scroll, so the handler is called by hand
             // below to push the stored gain into the player.
             volumeTrackBar.Value = Utils.GetIntSetting("DSDInterface.Gain", 50);

@@ -10,12 +10,20 @@ namespace SDRSharp.DSD
     /// </summary>
     public class SettingsPersister
     {
-        private const string Filename = "digital_frequencies.xml";
+        private readonly string Filename;
 
         private readonly string _settingsFolder;
 
-        public SettingsPersister()
+        public SettingsPersister() : this("digital_frequencies.xml")
         {
+        }
+
+        /// <summary>
+        /// The list in another file of the same folder (DSD TCP keeps its own).
+        /// </summary>
+        public SettingsPersister(string filename)
+        {
+            Filename = filename;
             _settingsFolder = Path.GetDirectoryName(Application.ExecutablePath);
         }
 
