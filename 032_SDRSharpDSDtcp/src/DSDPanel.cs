@@ -6,6 +6,7 @@ using System.IO;
 using System.Windows.Forms;
 using SDRSharp.Radio;
 using SDRSharp.Common;
+using SDRSharp.DSD;
 
 namespace SDRSharp.DSDtcp
 {
@@ -76,7 +77,7 @@ namespace SDRSharp.DSDtcp
 
             _control.PropertyChanged += PropertyChangedHandler;
 
-            _settingsPersister = new SettingsPersister();
+            _settingsPersister = new SettingsPersister("digital_frequencies_tcp.xml");
             _entries = _settingsPersister.ReadStoredFrequencies();
             _player = new Player(_audioProcessor);
 
@@ -84,7 +85,7 @@ namespace SDRSharp.DSDtcp
             DsdArguments = Utils.GetStringSetting("DSDtcp.Arguments", DefaultArguments);
             DsdAuxArguments = Utils.GetStringSetting("DSDtcp.AuxArguments", DefaultAuxArguments);
             // Default location: a dsd folder next to the host executable.
-            DsdPath = Utils.GetStringSetting("DSDtcp.Path", Path.GetDirectoryName(Application.ExecutablePath) + "\\dsd\\DSDPlus.exe");
+            DsdPath = Utils.GetStringSetting("DSDtcp.Path", Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "dsd", "DSDPlus.exe"));
             // The stored value must lie within the trackbar range 0..100, or setting Value throws.
             volumeTrackBar.Value = Utils.GetIntSetting("DSDtcp.Gain", 0);
             // Setting Value in code does not raise Scroll, so the handler is called directly to
@@ -347,9 +348,8 @@ namespace SDRSharp.DSDtcp
 
                 _dsdProcess.UseShellExecute = true;
                 _dsdProcess.WorkingDirectory = dirPath;
-                // The program name is fixed, so the configured path only supplies the folder it is
-                // started in.
-                _dsdProcess.FileName = "DSDPlus.exe";
+                // The program is the file checked above, started in its own folder.
+                _dsdProcess.FileName = DsdPath;
 
                 // Main and aux arguments are joined with single spaces.
                 _dsdProcess.Arguments = " " + DsdArguments + " " + DsdAuxArguments;
@@ -485,7 +485,7 @@ namespace SDRSharp.DSDtcp
             if (!_playerIsStarted)
             {
                 //Find if the Pack.dll is seen
-                _isPackDLLSeen = File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + "\\Pack.dll") || File.Exists(Path.GetDirectoryName(Application.ExecutablePath) + "\\Plugins\\Pack.dll");
+                _isPackDLLSeen = File.Exists(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Pack.dll")) || File.Exists(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Plugins", "Pack.dll"));
                 
                 if (_isPackDLLSeen)
                 {
