@@ -120,13 +120,7 @@ namespace DSDPlus
                     return;
                 }
                 Log("input: audio device " + number + " (" + PortAudio.Name(device) + ")");
-                var stream = PortAudio.OpenInput(device, SampleRate, SampleRate / 10);
-                var samples = new short[SampleRate / 10];
-                while (true)
-                {
-                    PortAudio.Read(stream, samples);
-                    Received(samples, samples.Length);
-                }
+                PortAudio.OpenInput(device, SampleRate, SampleRate / 10, Received);
             }
             catch (Exception e) when (e is DllNotFoundException || e is ApplicationException)
             {
@@ -136,12 +130,18 @@ namespace DSDPlus
     }
 
     /// <summary>
-    /// The few PortAudio calls (Debian's libportaudio2) for reading an input device.
+    /// The few PortAudio calls (Debian's libportaudio2) for reading an input device. The samples
+    /// come through a callback: PortAudio's blocking read over JACK assumes two channels.
     /// </summary>
     internal static class PortAudio
     {
         private const string LibraryName = "portaudio";
-        private const uint PaInt16 = 0x00000008;
+        private const uint PaFloat32 = 0x00000001;
+
+        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
+        private delegate int StreamCallback(IntPtr input, IntPtr output, UIntPtr frameCount, IntPtr timeInfo, UIntPtr statusFlags, IntPtr userData);
+
+        private static StreamCallback _callback;
 
         [StructLayout(LayoutKind.Sequential)]
         private struct DeviceInfo
@@ -174,13 +174,10 @@ namespace DSDPlus
         private static extern IntPtr Pa_GetDeviceInfo(int device);
 
         [DllImport(LibraryName)]
-        private static extern int Pa_OpenStream(out IntPtr stream, ref StreamParameters inputParameters, IntPtr outputParameters, double sampleRate, UIntPtr framesPerBuffer, UIntPtr streamFlags, IntPtr callback, IntPtr userData);
+        private static extern int Pa_OpenStream(out IntPtr stream, ref StreamParameters inputParameters, IntPtr outputParameters, double sampleRate, UIntPtr framesPerBuffer, UIntPtr streamFlags, StreamCallback callback, IntPtr userData);
 
         [DllImport(LibraryName)]
         private static extern int Pa_StartStream(IntPtr stream);
-
-        [DllImport(LibraryName)]
-        private static extern int Pa_ReadStream(IntPtr stream, short[] buffer, UIntPtr frames);
 
         private static DeviceInfo Info(int device)
         {
@@ -212,29 +209,36 @@ namespace DSDPlus
             return Marshal.PtrToStringAnsi(Info(device).name);
         }
 
-        public static IntPtr OpenInput(int device, double sampleRate, int framesPerBuffer)
+        /// <summary>
+        /// Starts reading mono samples from the device; each block goes to received.
+        /// </summary>
+        public static void OpenInput(int device, double sampleRate, int framesPerBuffer, Action<short[], int> received)
         {
+            var block = new float[framesPerBuffer];
+            var samples = new short[framesPerBuffer];
+            _callback = (input, output, frameCount, timeInfo, statusFlags, userData) =>
+            {
+                var count = Math.Min((int)frameCount, block.Length);
+                Marshal.Copy(input, block, 0, count);
+                for (var i = 0; i < count; i++)
+                {
+                    samples[i] = (short)(Math.Max(-1.0f, Math.Min(1.0f, block[i])) * short.MaxValue);
+                }
+                received(samples, count);
+                return 0;
+            };
             var parameters = new StreamParameters
             {
                 device = device,
                 channelCount = 1,
-                sampleFormat = (UIntPtr)PaInt16,
+                sampleFormat = (UIntPtr)PaFloat32,
                 suggestedLatency = Info(device).defaultLowInputLatency
             };
-            var error = Pa_OpenStream(out var stream, ref parameters, IntPtr.Zero, sampleRate, (UIntPtr)(uint)framesPerBuffer, UIntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            var error = Pa_OpenStream(out var stream, ref parameters, IntPtr.Zero, sampleRate, (UIntPtr)(uint)framesPerBuffer, UIntPtr.Zero, _callback, IntPtr.Zero);
             if (error != 0 || Pa_StartStream(stream) != 0)
             {
                 throw new ApplicationException("PortAudio error " + error);
             }
-            return stream;
-        }
-
-        /// <summary>
-        /// Waits for a full buffer; an overflow (samples lost before this read) is not an error here.
-        /// </summary>
-        public static void Read(IntPtr stream, short[] buffer)
-        {
-            Pa_ReadStream(stream, buffer, (UIntPtr)(uint)buffer.Length);
         }
     }
 }
