@@ -1,10 +1,9 @@
 using System;
-using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Diagnostics;
 using System.Windows.Forms;
 using SDRSharp.DSDtcp;
 using SDRSharp.Host;
