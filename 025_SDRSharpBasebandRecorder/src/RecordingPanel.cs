@@ -22,11 +22,9 @@ namespace SDRSharp.BasebandRecorder
             set
             {
                 _filePath = value;
-                // This gives a default _dailyPath of <path>\IQ, whether or not the path ends in a
-                // backslash. MakeFileName later narrows it to the day folder.
-                if (_filePath.EndsWith("\\"))
-                    _dailyPath = _filePath + "IQ";
-                else _dailyPath = _filePath + "\\IQ";
+                // This gives a default _dailyPath of <path>/IQ, whether or not the path ends in a
+                // separator. MakeFileName later narrows it to the day folder.
+                _dailyPath = Path.Combine(_filePath, "IQ");
             }
         }
 
@@ -285,10 +283,10 @@ namespace SDRSharp.BasebandRecorder
                 basePath = FilePath.Substring(0, FilePath.Length - 1);
             // Files go to <base>\IQ\yyyy_MM_dd\HH-mm-ss_<freq>Hz.wav. The extension is .wav for
             // every file format, RF64 included.
-            string dirPath = basePath + @"\IQ\" + today;
+            string dirPath = Path.Combine(basePath, "IQ", today);
             _dailyPath = dirPath;
             // make filename
-            string fileName = dirPath + "\\" + string.Format("{0}_{1}{2}.wav", now, frequency, unit);
+            string fileName = Path.Combine(dirPath, string.Format("{0}_{1}{2}.wav", now, frequency, unit));
             try
             {
                 Directory.CreateDirectory(dirPath);
@@ -585,10 +583,10 @@ namespace SDRSharp.BasebandRecorder
             // the tooltip.
             if (Directory.Exists(_dailyPath))
                 Process.Start("explorer.exe", _dailyPath);
-            else if (Directory.Exists(_BasePath + @"\IQ"))
+            else if (Directory.Exists(Path.Combine(_BasePath, "IQ")))
             {
-                _dailyPath = _BasePath + @"\IQ";
-                Process.Start("explorer.exe", _BasePath + @"\IQ");
+                _dailyPath = Path.Combine(_BasePath, "IQ");
+                Process.Start("explorer.exe", Path.Combine(_BasePath, "IQ"));
             }
             else if (Directory.Exists(_BasePath))
             {
