@@ -341,14 +341,14 @@ namespace SDRSharp.IFRecorder
                     writeFolderBrowserDialog.SelectedPath.Length - 1);
             }
             // hardcoded folder name to add in to provided base folder
-            var subFolder = currentFolder + "\\IF\\" + dateString;
+            var subFolder = Path.Combine(currentFolder, "IF", dateString);
 
             // The daily folder is remembered so that the open-folder button and its tooltip can
             // point at it.
             _dailyPath = subFolder; // High jack the folder creation instance to get the daily folder path defined
 
             // Make the file name
-            var path = subFolder + "\\" + string.Format("{0}_{1}{2}.wav", timeString, freqString, freqUnit);
+            var path = Path.Combine(subFolder, string.Format("{0}_{1}{2}.wav", timeString, freqString, freqUnit));
 
             // And create our wav subdirectory, if it's not possible, abort !!
             try
@@ -849,11 +849,11 @@ namespace SDRSharp.IFRecorder
             {
                 System.Diagnostics.Process.Start("explorer.exe", _dailyPath);
             }
-            else if (Directory.Exists(currentFolder + "\\IF")) // if we created an "IF" folder, open it
+            else if (Directory.Exists(Path.Combine(currentFolder, "IF"))) // if we created an "IF" folder, open it
             {
                 // set _dailyPath since it is not formed when folder selected
-                _dailyPath = currentFolder + "\\IF";
-                System.Diagnostics.Process.Start("explorer.exe", currentFolder + "\\IF");
+                _dailyPath = Path.Combine(currentFolder, "IF");
+                System.Diagnostics.Process.Start("explorer.exe", Path.Combine(currentFolder, "IF"));
             }
             else if (Directory.Exists(currentFolder)) // if selected folder exists, open it
             {

@@ -1,0 +1,35 @@
+using SDRSharp.Radio;
+
+namespace SDRSharp.IFRecorder
+{
+    /// <summary>
+    /// The hook on the decimated and filtered IQ (the IF): hands each block to the recorder
+    /// while enabled.
+    /// </summary>
+    public unsafe class IFProcessor : IIQProcessor
+    {
+        public delegate void IQReadyDelegate(Complex* buffer, int length);
+
+        public event IQReadyDelegate IQReady;
+
+        private volatile bool _enabled;
+        private double _sampleRate;
+
+        public bool Enabled
+        {
+            get { return _enabled; }
+            set { _enabled = value; }
+        }
+
+        public double SampleRate
+        {
+            get { return _sampleRate; }
+            set { _sampleRate = value; }
+        }
+
+        public void Process(Complex* buffer, int length)
+        {
+            IQReady?.Invoke(buffer, length);
+        }
+    }
+}

@@ -1,0 +1,314 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using SDRSharp.Common;
+using SDRSharp.Radio;
+
+namespace SDRSharp.IFRecorder
+{
+    /// <summary>
+    /// Writes the IF blocks of an IFProcessor into a WAV file (I left, Q right). The hook's
+    /// thread only copies each block into one of a fixed set of buffers; a writer thread
+    /// converts and writes them, so a slow disk loses whole blocks (LostBuffers) instead of
+    /// holding up the radio. With RecordOnlyActivity, blocks that come while the squelch is
+    /// closed are left out. A file stops growing at 2 GiB (IsStreamFull); a write error sets
+    /// AbortRecording.
+    /// </summary>
+    public unsafe class Recorder
+    {
+        private const int BufferCount = 100;
+        private const int HeaderLength = 44;
+        private const long MaxStreamLength = 2147483648L;
+
+        private sealed class Block
+        {
+            public float[] Samples = new float[0];
+            public int Length;
+        }
+
+        private readonly IFProcessor _processor;
+        private readonly ISharpControl _control;
+        private readonly object _sync = new object();
+        private readonly Queue<Block> _full = new Queue<Block>();
+        private readonly Stack<Block> _free = new Stack<Block>();
+
+        private FileStream _stream;
+        private Thread _writer;
+        private bool _accepting;
+        private byte[] _bytes = new byte[0];
+        private int _blockAlign;
+        private long _bytesWritten;
+        private int _lostBuffers;
+        private volatile bool _isRecording;
+        private volatile bool _isStreamFull;
+        private volatile bool _abortRecording;
+
+        public Recorder(IFProcessor processor, ISharpControl control)
+        {
+            _processor = processor;
+            _control = control;
+            _processor.IQReady += IQReady;
+            for (var i = 0; i < BufferCount; i++)
+            {
+                _free.Push(new Block());
+            }
+        }
+
+        public WavSampleFormat Format { get; set; }
+
+        public string FileName { get; set; }
+
+        /// <summary>
+        /// Only what comes while the squelch is open is written.
+        /// </summary>
+        public bool RecordOnlyActivity { get; set; }
+
+        public double SampleRate { get; set; }
+
+        public bool IsRecording => _isRecording;
+
+        /// <summary>
+        /// The sample data written to the current file, in bytes.
+        /// </summary>
+        public long BytesWritten => Interlocked.Read(ref _bytesWritten);
+
+        /// <summary>
+        /// The file has reached 2 GiB; what comes after is not written.
+        /// </summary>
+        public bool IsStreamFull => _isStreamFull;
+
+        /// <summary>
+        /// Writing failed; what comes after is not written.
+        /// </summary>
+        public bool AbortRecording => _abortRecording;
+
+        /// <summary>
+        /// The share of the buffers waiting to be written, in percent.
+        /// </summary>
+        public int BufferUsage
+        {
+            get
+            {
+                lock (_sync)
+                {
+                    return _full.Count * 100 / BufferCount;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The blocks lost in this recording because every buffer was waiting.
+        /// </summary>
+        public int LostBuffers => _lostBuffers;
+
+        public void StartRecording()
+        {
+            if (_isRecording)
+            {
+                return;
+            }
+            _bytesWritten = 0;
+            _lostBuffers = 0;
+            _isStreamFull = false;
+            _abortRecording = false;
+            _blockAlign = 2 * BytesPerSample;
+            _stream = new FileStream(FileName, FileMode.Create, FileAccess.Write, FileShare.Read, 1 << 20);
+            try
+            {
+                WriteHeader();
+            }
+            catch
+            {
+                _stream.Dispose();
+                _stream = null;
+                throw;
+            }
+            lock (_sync)
+            {
+                _accepting = true;
+            }
+            _writer = new Thread(WriterLoop) { IsBackground = true, Name = "IF recorder" };
+            _writer.Start();
+            _isRecording = true;
+            _processor.Enabled = true;
+        }
+
+        public void StopRecording()
+        {
+            if (!_isRecording)
+            {
+                return;
+            }
+            _processor.Enabled = false;
+            lock (_sync)
+            {
+                _accepting = false;
+                Monitor.PulseAll(_sync);
+            }
+            _writer.Join();
+            try
+            {
+                WriteHeader();
+            }
+            catch (IOException)
+            {
+                _abortRecording = true;
+            }
+            _stream.Dispose();
+            _stream = null;
+            _isRecording = false;
+        }
+
+        private int BytesPerSample => Format == WavSampleFormat.PCM8 ? 1 : Format == WavSampleFormat.PCM16 ? 2 : 4;
+
+        private void IQReady(Complex* buffer, int length)
+        {
+            if (RecordOnlyActivity && !_control.IsSquelchOpen)
+            {
+                return;
+            }
+            lock (_sync)
+            {
+                if (!_accepting)
+                {
+                    return;
+                }
+                if (_free.Count == 0)
+                {
+                    _lostBuffers++;
+                    return;
+                }
+                var block = _free.Pop();
+                if (block.Samples.Length < length * 2)
+                {
+                    block.Samples = new float[length * 2];
+                }
+                fixed (float* samples = block.Samples)
+                {
+                    Utils.Memcpy(samples, buffer, length * sizeof(Complex));
+                }
+                block.Length = length;
+                _full.Enqueue(block);
+                Monitor.Pulse(_sync);
+            }
+        }
+
+        /// <summary>
+        /// Writes the blocks as they come; once stopped, writes what is left and ends.
+        /// </summary>
+        private void WriterLoop()
+        {
+            while (true)
+            {
+                Block block;
+                lock (_sync)
+                {
+                    while (_full.Count == 0 && _accepting)
+                    {
+                        Monitor.Wait(_sync);
+                    }
+                    if (_full.Count == 0)
+                    {
+                        return;
+                    }
+                    block = _full.Dequeue();
+                }
+                Write(block);
+                lock (_sync)
+                {
+                    _free.Push(block);
+                }
+            }
+        }
+
+        private void Write(Block block)
+        {
+            if (_isStreamFull || _abortRecording)
+            {
+                return;
+            }
+            var frames = (long)block.Length;
+            var room = (MaxStreamLength - HeaderLength - _bytesWritten) / _blockAlign;
+            if (frames >= room)
+            {
+                frames = Math.Max(0, room);
+                _isStreamFull = true;
+            }
+            var count = (int)frames * _blockAlign;
+            if (_bytes.Length < count)
+            {
+                _bytes = new byte[count];
+            }
+            fixed (float* source = block.Samples)
+            fixed (byte* destination = _bytes)
+            {
+                Convert(source, destination, (int)frames * 2);
+            }
+            try
+            {
+                _stream.Write(_bytes, 0, count);
+                Interlocked.Add(ref _bytesWritten, count);
+            }
+            catch (IOException)
+            {
+                _abortRecording = true;
+            }
+        }
+
+        /// <summary>
+        /// Samples of -1..1 into the file's format (the scale the WAV player reads back).
+        /// </summary>
+        private void Convert(float* source, byte* destination, int count)
+        {
+            switch (Format)
+            {
+                case WavSampleFormat.PCM8:
+                    for (var i = 0; i < count; i++)
+                    {
+                        destination[i] = (byte)Math.Max(0, Math.Min(255, Math.Round(source[i] * 127.5 + 128)));
+                    }
+                    break;
+                case WavSampleFormat.PCM16:
+                    var pcm = (short*)destination;
+                    for (var i = 0; i < count; i++)
+                    {
+                        pcm[i] = (short)Math.Max(short.MinValue, Math.Min(short.MaxValue, Math.Round(source[i] * 32767.5)));
+                    }
+                    break;
+                default:
+                    Utils.Memcpy(destination, source, count * sizeof(float));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// The WAV header for the sizes written so far, at the start of the file.
+        /// </summary>
+        private void WriteHeader()
+        {
+            var rate = (uint)Math.Round(SampleRate);
+            var header = new MemoryStream(HeaderLength);
+            var writer = new BinaryWriter(header, Encoding.ASCII);
+            writer.Write(Encoding.ASCII.GetBytes("RIFF"));
+            writer.Write((uint)(HeaderLength - 8 + _bytesWritten));
+            writer.Write(Encoding.ASCII.GetBytes("WAVE"));
+            writer.Write(Encoding.ASCII.GetBytes("fmt "));
+            writer.Write(16u);
+            writer.Write((ushort)(Format == WavSampleFormat.Float32 ? 3 : 1));
+            writer.Write((ushort)2);
+            writer.Write(rate);
+            writer.Write((uint)(rate * _blockAlign));
+            writer.Write((ushort)_blockAlign);
+            writer.Write((ushort)(8 * BytesPerSample));
+            writer.Write(Encoding.ASCII.GetBytes("data"));
+            writer.Write((uint)_bytesWritten);
+            writer.Flush();
+            _stream.Flush();
+            _stream.Seek(0, SeekOrigin.Begin);
+            _stream.Write(header.GetBuffer(), 0, (int)header.Length);
+            _stream.Seek(0, SeekOrigin.End);
+        }
+    }
+}
