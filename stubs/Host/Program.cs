@@ -37,6 +37,9 @@ namespace SDRSharp.Host
             {
                 Radio.Utils.SaveSetting("stepSizes", "1 Hz,5 Hz,10 Hz,50 Hz,100 Hz,500 Hz,1 kHz,2.5 kHz,5 kHz,6.25 kHz,8.33 kHz,9 kHz,10 kHz,12.5 kHz,20 kHz,25 kHz,50 kHz,100 kHz,200 kHz,500 kHz,1 MHz");
             }
+            // Programs the plug-ins start by name (the file manager stand-in, explorer.exe) are
+            // found beside the exe, as the system's own are on Windows.
+            Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + System.IO.Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new MainForm(plugins, source, iqFile));
