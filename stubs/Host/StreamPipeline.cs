@@ -167,7 +167,7 @@ namespace SDRSharp.Host
                 }
                 _audio[i] = value;
             }
-            Grow(ref _mono, (int)(n * AudioRate / _demodRate) + 16);
+            Grow(ref _mono, (int)(n * (AudioRate / _demodRate)) + 16);
             int count;
             fixed (float* audio = _audio)
             fixed (float* mono = _mono)
