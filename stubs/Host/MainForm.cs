@@ -14,7 +14,8 @@ namespace SDRSharp.Host
     public class MainForm : Form
     {
         private readonly SharpControl _control = new SharpControl();
-        private readonly List<ISharpPlugin> _plugins;
+        private readonly IList<string> _pluginFilters;
+        private List<ISharpPlugin> _plugins = new List<ISharpPlugin>();
         private readonly FlowLayoutPanel _toolbar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Left, Width = 340 };
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
@@ -52,7 +53,18 @@ namespace SDRSharp.Host
 
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             OpenSource(folder, iqFile != null ? "WAVFileIO" : sourceFilter, iqFile);
-            _plugins = PluginLoader.LoadPlugins(folder, _control, pluginFilters, (name, e) => Console.Error.WriteLine("Plug-in " + name + " failed: " + e));
+            _pluginFilters = pluginFilters;
+            ShowState();
+        }
+
+        /// <summary>
+        /// The plug-ins are loaded once the window is open, so a plug-in finds it in
+        /// Application.OpenForms during Initialize.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            _plugins = PluginLoader.LoadPlugins(AppDomain.CurrentDomain.BaseDirectory, _control, _pluginFilters, (name, ex) => Console.Error.WriteLine("Plug-in " + name + " failed: " + ex));
             foreach (var plugin in _plugins)
             {
                 AddTab(plugin.DisplayName, plugin.Gui);
