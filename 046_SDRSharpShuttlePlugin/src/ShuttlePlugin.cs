@@ -2012,7 +2012,7 @@ namespace SDRSharp.ShuttlePlugin
             ShowRegistrationResult(DeviceNo.SHUTTLESECONDARY, registrationResult);
             if (registrationResult != 0)
             {
-                mainControl.UnregisterPrimaryDevice();
+                mainControl.UnregisterSecondaryDevice();
             }
 
             return registrationResult;
