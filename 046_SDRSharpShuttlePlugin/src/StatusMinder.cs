@@ -346,10 +346,10 @@ namespace SDRSharp.ShuttlePlugin
                     newStatus = "设DSB检波器";
                     break;
                 case ButtonMapping.FFTZoomIn:
-                    newStatus = "缩小FFT";
+                    newStatus = "放大FFT";
                     break;
                 case ButtonMapping.FFTZoomOut:
-                    newStatus = "放大FFT";
+                    newStatus = "缩小FFT";
                     break;
                 case ButtonMapping.FilterBandWidthDown:
                     newStatus = "减少滤波器带宽";
