@@ -147,7 +147,7 @@ namespace SDRSharp.ShuttlePlugin
 
                 // The jog and shuttle defaults index into the shorter nine-entry list, so they
                 // must stay between 0 and 8.
-                this.jogMapCombo.SelectedIndex = 1;
+                this.jogMapCombo.SelectedIndex = 3;
                 this.shuttleMapCombo.SelectedIndex = 2;
             }
         }
