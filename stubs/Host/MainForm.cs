@@ -16,6 +16,8 @@ namespace SDRSharp.Host
         private readonly SharpControl _control = new SharpControl();
         private readonly IList<string> _pluginFilters;
         private List<ISharpPlugin> _plugins = new List<ISharpPlugin>();
+        private TabPage _sourcePage;
+        private IConfigurationPanelProvider _sourcePanel;
         private readonly FlowLayoutPanel _toolbar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Left, Width = 340 };
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
@@ -58,12 +60,19 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// The plug-ins are loaded once the window is open, so a plug-in finds it in
-        /// Application.OpenForms during Initialize.
+        /// The source's panel and the plug-ins come in once the window is open, so a plug-in
+        /// finds it first in Application.OpenForms during Initialize (a source panel that is a
+        /// Form is listed there once shown).
         /// </summary>
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            var sourceGui = _sourcePanel?.Gui;
+            if (sourceGui != null)
+            {
+                sourceGui.Dock = DockStyle.Top;
+                _sourcePage.Controls.Add(sourceGui);
+            }
             _plugins = PluginLoader.LoadPlugins(AppDomain.CurrentDomain.BaseDirectory, _control, _pluginFilters, (name, ex) => Console.Error.WriteLine("Plug-in " + name + " failed: " + ex));
             foreach (var plugin in _plugins)
             {
@@ -104,10 +113,11 @@ namespace SDRSharp.Host
             {
                 rateSource.SampleRateChanged += (s, e) => ShowStateLater();
             }
-            AddTab("Source", (source as IConfigurationPanelProvider)?.Gui);
+            _sourcePage = AddTab("Source", null);
+            _sourcePanel = source as IConfigurationPanelProvider;
         }
 
-        private void AddTab(string title, Control gui)
+        private TabPage AddTab(string title, Control gui)
         {
             var page = new TabPage(title) { AutoScroll = true };
             if (gui != null)
@@ -116,6 +126,7 @@ namespace SDRSharp.Host
                 page.Controls.Add(gui);
             }
             _tabs.TabPages.Add(page);
+            return page;
         }
 
         private void DockFrontControl(UserControl control, PluginPosition position)
