@@ -113,7 +113,7 @@ namespace SDRSharp.AccessibilityPlugin
 					this.checkBox1.Checked = this.sharpControl.UseAgc;
 					this.SetEnabledStates();
 					break;
-				case "UseHang":
+				case "AgcHang":
 					this.checkBox2.Checked = this.sharpControl.AgcHang;
 					break;
 				case "AgcThreshold":

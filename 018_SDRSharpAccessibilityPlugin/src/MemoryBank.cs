@@ -8,11 +8,15 @@ namespace SDRSharp.AccessibilityPlugin
     /// The ten memory slots behind M1 to M10, kept in the host's settings: one setting a slot,
     /// "accessibilityControl.memorySlot1" to "accessibilityControl.memorySlot10", holding
     /// empty flag, detector, bandwidth, frequency, squelch flag, squelch level and shift separated
-    /// by commas.
+    /// by commas. Saving writes only the slots this bank changed, so a second bank (the docked and
+    /// the floating toolbar each hold one) never writes its older copy over a slot stored through
+    /// the other.
     /// </summary>
     public class MemoryBank
     {
         private const int SlotCount = 10;
+
+        private readonly string[] savedText = new string[SlotCount];
 
         public MemoryBank()
         {
@@ -20,6 +24,7 @@ namespace SDRSharp.AccessibilityPlugin
             for (int i = 0; i < SlotCount; i++)
             {
                 this.Slot[i] = new MemorySlot();
+                this.savedText[i] = ToText(this.Slot[i]);
             }
         }
 
@@ -57,6 +62,7 @@ namespace SDRSharp.AccessibilityPlugin
                     slot = new MemorySlot();
                 }
                 this.Slot[i] = slot;
+                this.savedText[i] = ToText(slot);
             }
         }
 
@@ -64,22 +70,27 @@ namespace SDRSharp.AccessibilityPlugin
         {
             for (int i = 0; i < SlotCount; i++)
             {
-                MemorySlot slot = this.Slot[i];
-                string text = string.Join(",", new[]
-                {
-                    slot.IsEmpty ? "1" : "0",
-                    ((int)slot.Detector).ToString(CultureInfo.InvariantCulture),
-                    slot.FilterBandwidth.ToString(CultureInfo.InvariantCulture),
-                    slot.Frequency.ToString(CultureInfo.InvariantCulture),
-                    slot.SquelchEnabled ? "1" : "0",
-                    slot.SquelchLevel.ToString(CultureInfo.InvariantCulture),
-                    slot.Shift.ToString(CultureInfo.InvariantCulture)
-                });
-                if (Utils.GetStringSetting(Key(i), null) != text)
+                string text = ToText(this.Slot[i]);
+                if (text != this.savedText[i])
                 {
                     Utils.SaveSetting(Key(i), text);
+                    this.savedText[i] = text;
                 }
             }
+        }
+
+        private static string ToText(MemorySlot slot)
+        {
+            return string.Join(",", new[]
+            {
+                slot.IsEmpty ? "1" : "0",
+                ((int)slot.Detector).ToString(CultureInfo.InvariantCulture),
+                slot.FilterBandwidth.ToString(CultureInfo.InvariantCulture),
+                slot.Frequency.ToString(CultureInfo.InvariantCulture),
+                slot.SquelchEnabled ? "1" : "0",
+                slot.SquelchLevel.ToString(CultureInfo.InvariantCulture),
+                slot.Shift.ToString(CultureInfo.InvariantCulture)
+            });
         }
 
         private static string Key(int index)

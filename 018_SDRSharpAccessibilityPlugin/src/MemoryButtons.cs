@@ -207,6 +207,7 @@ namespace SDRSharp.AccessibilityPlugin
             this.Memory.Slot[SlotIndex].Frequency = this.sharpControl.Frequency;
             this.Memory.Slot[SlotIndex].SquelchEnabled = this.sharpControl.SquelchEnabled;
             this.Memory.Slot[SlotIndex].SquelchLevel = this.sharpControl.SquelchThreshold;
+            this.Memory.Slot[SlotIndex].Shift = this.sharpControl.FrequencyShift;
             // The slot index is zero-based, but the message is one-based. Slot 0 on M1 shows
             // "Memory Slot 1 Set".
             this.osdControl.WriteText("Memory Slot " + (SlotIndex + 1) + " Set");
