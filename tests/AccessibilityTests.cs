@@ -74,6 +74,7 @@ namespace SDRSharp.Tests
 
         public void Dispose()
         {
+            _control.StopRadio();
             foreach (var plugin in _plugins)
             {
                 plugin.Close();
