@@ -13,11 +13,13 @@ namespace SDRSharp.Host
     public static class PluginLoader
     {
         /// <summary>
-        /// Every class implementing T (internal ones too) with a parameterless constructor.
+        /// Every class implementing T (internal ones too) with a parameterless constructor, in the
+        /// assemblies named for the program: SDRSharp.*.dll, and a maker's such as
+        /// Norvetec.SdrSharp.dll.
         /// </summary>
         public static IEnumerable<Type> FindTypes<T>(string folder)
         {
-            foreach (var file in Directory.GetFiles(folder, "SDRSharp.*.dll").OrderBy(f => f))
+            foreach (var file in Directory.GetFiles(folder, "*.dll").Where(f => Path.GetFileName(f).IndexOf("SdrSharp", StringComparison.OrdinalIgnoreCase) >= 0).OrderBy(f => f))
             {
                 Type[] types;
                 try
