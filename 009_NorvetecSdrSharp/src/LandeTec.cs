@@ -351,8 +351,12 @@ namespace Norvetec.SdrSharp
 
         private void RefreshList()
         {
+            // The checks raised while the list is filled from the entries carry nothing to write
+            // back, and the constructor fills it before the panel has a window handle.
+            _list.ItemCheck -= ListItemCheck;
             _list.Items.Clear();
             foreach (FavoriteEntry entry in _entries) _list.Items.Add(entry, entry.Enabled);
+            _list.ItemCheck += ListItemCheck;
         }
 
         private void AddEntry()
