@@ -231,10 +231,29 @@ namespace SDRSharp.Tests
         [Fact]
         public void HostLoadsItAndItsWindowTakesTheBrand()
         {
-            using (var form = new MainForm(new[] { "LandeTec" }, "NoSuchSource", null))
+            // With an IQ file, the WAV player's settings form, held in the Source tab, opens
+            // before the window.
+            var iq = Path.Combine(_data, "iq.wav");
+            Directory.CreateDirectory(_data);
+            using (var writer = new BinaryWriter(File.Create(iq)))
+            {
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF"));
+                writer.Write(36 + 4800 * 4);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+                writer.Write(16);
+                writer.Write((short)1);
+                writer.Write((short)2);
+                writer.Write(48000);
+                writer.Write(48000 * 4);
+                writer.Write((short)4);
+                writer.Write((short)16);
+                writer.Write(System.Text.Encoding.ASCII.GetBytes("data"));
+                writer.Write(4800 * 4);
+                writer.Write(new byte[4800 * 4]);
+            }
+            using (var form = new MainForm(new[] { "LandeTec" }, null, iq))
             {
                 form.Show();
-                Assert.Same(form, Application.OpenForms[0]);
                 Assert.Contains(All<TabControl>(form).Single().TabPages.Cast<TabPage>(), p => p.Text == "MES FAVORIS — MES FRÉQUENCES");
                 Pump(900);
                 Assert.Equal("NORVETEC SDR v1777 — RTL-SDR", form.Text);
