@@ -251,8 +251,8 @@ namespace SDRSharp.AuxVFO
                 if (_wavFile == null)
                 {
                     _decimation = Math.Max(1, (int)(rate / _bandwidth));
-                    // Taps grow with the ratio so the transition stays narrow against the channel.
-                    int taps = Math.Max(63, 8 * _decimation + 1);
+                    // Taps grow with the ratio, so the transition stays a quarter of the bandwidth.
+                    int taps = Math.Max(63, 32 * _decimation + 1);
                     _filter = new IQFirFilter(FilterBuilder.MakeLowPassKernel(rate, taps, _bandwidth / 2.0, WindowType.BlackmanHarris4), _decimation);
                     _translator = new FrequencyTranslator(rate);
                     _phase = 0;
