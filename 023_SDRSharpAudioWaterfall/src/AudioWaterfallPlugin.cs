@@ -21,7 +21,7 @@ namespace SDRSharp.AudioWaterfall
             get { return true; }
         }
 
-        public UserControl GuiControl
+        public UserControl Gui
         {
             get { return _controlPanel; }
         }
