@@ -18,6 +18,7 @@ namespace SDRSharp.Host
         private readonly FlowLayoutPanel _toolbar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Left, Width = 340 };
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
+        private readonly Panel _centerPanel = new Panel { Dock = DockStyle.Fill, Name = "centerPanel" };
         private readonly Button _playButton = new Button { Text = "Start", Name = "playStopButton" };
         private readonly NumericUpDown _frequency = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000 };
         private readonly NumericUpDown _center = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000 };
@@ -37,7 +38,8 @@ namespace SDRSharp.Host
                 _playButton, Label("Frequency"), _frequency, Label("Center"), _center, Label("Mode"), _detector,
                 Label("Bandwidth"), _bandwidth, Label("Gain"), _gain
             });
-            Controls.Add(_analyzer);
+            _centerPanel.Controls.Add(_analyzer);
+            Controls.Add(_centerPanel);
             Controls.Add(_tabs);
             Controls.Add(_toolbar);
             _control.AttachAnalyzer(_analyzer);
@@ -114,7 +116,7 @@ namespace SDRSharp.Host
                 return;
             }
             control.Dock = position == PluginPosition.Top ? DockStyle.Top : position == PluginPosition.Bottom ? DockStyle.Bottom : position == PluginPosition.Left ? DockStyle.Left : DockStyle.Right;
-            Controls.Add(control);
+            _centerPanel.Controls.Add(control);
             control.BringToFront();
             _analyzer.BringToFront();
         }
