@@ -384,9 +384,10 @@ namespace SDRSharp.AudioWaterfall
         {
             if (_control.IsPlaying)
             {
-                var zoomFactor = _Waterfall.SpectrumWidth / _sampleRate;
+                // The pair sums halve the rate, so the bins span half the sample rate.
+                var zoomFactor = _Waterfall.SpectrumWidth / (_sampleRate / 2);
                 // Rendering covers only the bins up to the panel's width, capped at half the bins.
-                // Example: width 12000 Hz at 48000 Hz over 2048 bins gives 512.
+                // Example: width 6000 Hz at 48000 Hz over 2048 bins gives 512.
                 var realBins = Math.Min(_fftBins / 2, (int)(_fftBins * zoomFactor));
 
                 _Waterfall.Render(_fftSpectrumPtr, realBins);

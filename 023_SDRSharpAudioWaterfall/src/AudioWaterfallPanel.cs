@@ -27,7 +27,8 @@ namespace SDRSharp.AudioWaterfall
             // Must be assigned before the values below, since setting them raises the change
             // handlers, which write back through this field.
             this._awfProcessor = awfProcessor;
-            this.enableAudioWaterfallCheckBox.Checked = awfProcessor.Control.Visible;
+            // The saved choice: Visible reads false until the host's window shows.
+            this.enableAudioWaterfallCheckBox.Checked = SDRSharp.Radio.Utils.GetBooleanSetting( "enableAudioWaterfall" );
             // TrackBar.Value throws if outside the designer ranges: Offset 0–40, Contrast 0–24,
             // Range 0–150.
             this.OffsetAudioWaterfall.Value = awfProcessor.Offset;
