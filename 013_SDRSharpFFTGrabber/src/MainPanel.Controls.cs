@@ -10,6 +10,7 @@ using static Microsoft.VisualBasic.Interaction;
 using Process = System.Diagnostics.Process;
 using SDRSharp.Common;
 using SDRSharp.Radio;
+using Utils = SDRSharp.Radio.Utils;
 
 namespace SDRSharp.FFTGrabber
 {
@@ -38,7 +39,7 @@ namespace SDRSharp.FFTGrabber
             // C:\SDR gives C:\SDR\FFT Screen Grabs.
             if (Operators.CompareString(Utils.GetStringSetting("Directory", ""), "", false) == 0)
             {
-                _workingDirectory = Directory.GetCurrentDirectory() + @"\FFT Screen Grabs";
+                _workingDirectory = Path.Combine(Directory.GetCurrentDirectory(), "FFT Screen Grabs");
             }
             else
             {
@@ -115,7 +116,7 @@ namespace SDRSharp.FFTGrabber
                 }
                 // The name is time digits then date digits, e.g. "14:05:09" becomes "140509". Two
                 // snapshots in the same second get the same name.
-                string filePath = _workingDirectory + @"\SDR#_窗口抓取-";
+                string filePath = Path.Combine(_workingDirectory, "SDR#_窗口抓取-");
                 filePath += Regex.Replace(DateAndTime.TimeString, "[^[0-9]", "");
                 filePath += Regex.Replace(DateAndTime.DateString, "[^[0-9]", "");
                 filePath += ".jpg";
@@ -148,7 +149,7 @@ namespace SDRSharp.FFTGrabber
                 {
                     Directory.CreateDirectory(_workingDirectory);
                 }
-                string filePath = _workingDirectory + @"\SDR#_FFT抓取-";
+                string filePath = Path.Combine(_workingDirectory, "SDR#_FFT抓取-");
                 filePath += Regex.Replace(DateAndTime.TimeString, "[^[0-9]", "");
                 filePath += Regex.Replace(DateAndTime.DateString, "[^[0-9]", "");
                 filePath += ".jpg";
