@@ -265,8 +265,9 @@ namespace SDRSharp.FrequencyScanner
         }
 
         /// <summary>
-        /// The level of each channel in the screen: the highest bin within its filter (or half the
-        /// way to its neighbours, where they are closer) over the median bin, the noise floor.
+        /// The level of each channel in the screen: the power within its filter (or half the way
+        /// to its neighbours, where they are closer) over the noise in as many bins, the noise per
+        /// bin taken from the median bin (the median of noise power is ln 2 of its mean).
         /// </summary>
         private void Measure()
         {
@@ -284,7 +285,8 @@ namespace SDRSharp.FrequencyScanner
             }
             Array.Copy(_power, _sorted, FftSize);
             Array.Sort(_sorted);
-            var noise = _sorted[FftSize / 2];
+            // A floor of -120 dB a bin, so digital silence does not make every channel loud.
+            var noise = Math.Max(1e-12, Fourier.DecibelToRatio(_sorted[FftSize / 2]) / Math.Log(2));
             _inScreen.Clear();
             for (var i = 0; i < _channels.Count; i++)
             {
@@ -307,12 +309,12 @@ namespace SDRSharp.FrequencyScanner
                 _inScreen.Add(channel);
                 var first = Math.Max(0, (int)(FftSize / 2 + (offset - half) * FftSize / _rate));
                 var last = Math.Min(FftSize - 1, (int)(FftSize / 2 + (offset + half) * FftSize / _rate));
-                var peak = float.MinValue;
+                var sum = 0.0;
                 for (var k = first; k <= last; k++)
                 {
-                    peak = Math.Max(peak, _power[k]);
+                    sum += Fourier.DecibelToRatio(_power[k]);
                 }
-                channel.Level = Math.Max(0, peak - noise);
+                channel.Level = (float)Math.Max(0, 10 * Math.Log10(sum / ((last - first + 1) * noise)));
             }
         }
 
@@ -356,7 +358,7 @@ namespace SDRSharp.FrequencyScanner
                     return;
                 }
                 _listening = false;
-                _screenSince = _time;
+                _screenSince = _quietSince;
             }
             var active = Next(c => _aboveSince.TryGetValue(c, out var since) && _time - since >= Detect / 1000.0);
             if (active != null)
