@@ -14,7 +14,10 @@ namespace SDRSharp.Host
     public class MainForm : Form
     {
         private readonly SharpControl _control = new SharpControl();
-        private readonly List<ISharpPlugin> _plugins;
+        private readonly IList<string> _pluginFilters;
+        private List<ISharpPlugin> _plugins = new List<ISharpPlugin>();
+        private TabPage _sourcePage;
+        private IConfigurationPanelProvider _sourcePanel;
         private readonly FlowLayoutPanel _toolbar = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Left, Width = 340 };
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
@@ -54,7 +57,25 @@ namespace SDRSharp.Host
 
             var folder = AppDomain.CurrentDomain.BaseDirectory;
             OpenSource(folder, iqFile != null ? "WAVFileIO" : sourceFilter, iqFile);
-            _plugins = PluginLoader.LoadPlugins(folder, _control, pluginFilters, (name, e) => Console.Error.WriteLine("Plug-in " + name + " failed: " + e));
+            _pluginFilters = pluginFilters;
+            ShowState();
+        }
+
+        /// <summary>
+        /// The source's panel and the plug-ins come in once the window is open, so a plug-in
+        /// finds it first in Application.OpenForms during Initialize (a source panel that is a
+        /// Form is listed there once shown).
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            var sourceGui = _sourcePanel?.Gui;
+            if (sourceGui != null)
+            {
+                sourceGui.Dock = DockStyle.Top;
+                _sourcePage.Controls.Add(sourceGui);
+            }
+            _plugins = PluginLoader.LoadPlugins(AppDomain.CurrentDomain.BaseDirectory, _control, _pluginFilters, (name, ex) => Console.Error.WriteLine("Plug-in " + name + " failed: " + ex));
             foreach (var plugin in _plugins)
             {
                 AddTab(plugin.DisplayName, plugin.Gui);
@@ -94,10 +115,11 @@ namespace SDRSharp.Host
             {
                 rateSource.SampleRateChanged += (s, e) => ShowStateLater();
             }
-            AddTab("Source", (source as IConfigurationPanelProvider)?.Gui);
+            _sourcePage = AddTab("Source", null);
+            _sourcePanel = source as IConfigurationPanelProvider;
         }
 
-        private void AddTab(string title, Control gui)
+        private TabPage AddTab(string title, Control gui)
         {
             var page = new TabPage(title) { AutoScroll = true };
             if (gui != null)
@@ -106,6 +128,7 @@ namespace SDRSharp.Host
                 page.Controls.Add(gui);
             }
             _tabs.TabPages.Add(page);
+            return page;
         }
 
         private void DockFrontControl(UserControl control, PluginPosition position)
@@ -166,7 +189,7 @@ namespace SDRSharp.Host
             _frequency.Value = Math.Max(0, _control.Frequency);
             _center.Value = Math.Max(0, _control.CenterFrequency);
             _detector.SelectedItem = _control.DetectorType.ToString();
-            _bandwidth.Value = Math.Min(_bandwidth.Maximum, _control.FilterBandwidth);
+            _bandwidth.Value = Math.Max(0, Math.Min(_bandwidth.Maximum, _control.FilterBandwidth));
             _gain.Value = Math.Max(0, Math.Min(_gain.Maximum, _control.AudioGain));
             _analyzer.Frequency = _control.Frequency;
             _analyzer.CenterFrequency = _control.CenterFrequency;
