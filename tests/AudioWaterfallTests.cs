@@ -41,6 +41,8 @@ namespace SDRSharp.Tests
                 c.Dock = DockStyle.Bottom;
                 _form.Controls.Add(c);
             };
+            // As the host joins it: once its window is open.
+            _form.Show();
             _plugin.Initialize(_control);
         }
 
@@ -97,7 +99,6 @@ namespace SDRSharp.Tests
         [Fact]
         public void DemodulatedToneShowsAtItsAudioFrequency()
         {
-            _form.Show();
             _control.StartRadio();
             Play(1000, 1.5);
 
@@ -110,7 +111,6 @@ namespace SDRSharp.Tests
         [Fact]
         public void PanelSetsTheDisplayAndEnableStopsAndResumesIt()
         {
-            _form.Show();
             Find<TrackBar>("ContrastAudioWaterfall").Value = 12;
             Find<TrackBar>("OffsetAudioWaterfall").Value = 25;
             Find<TrackBar>("RangeAudioWaterfall").Value = 90;
@@ -142,7 +142,6 @@ namespace SDRSharp.Tests
         [Fact]
         public void RefusesTuningFromTheWaterfall()
         {
-            _form.Show();
             _control.FilterBandwidth = 10000;
             typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(_waterfall, new object[] { new MouseEventArgs(MouseButtons.Left, 1, _waterfall.Width / 4, 10, 0) });
@@ -153,7 +152,6 @@ namespace SDRSharp.Tests
         [Fact]
         public void SettingsSurviveARestart()
         {
-            _form.Show();
             Find<TrackBar>("ContrastAudioWaterfall").Value = 7;
             Find<TrackBar>("OffsetAudioWaterfall").Value = 33;
             Find<TrackBar>("RangeAudioWaterfall").Value = 120;

@@ -27,8 +27,7 @@ namespace SDRSharp.AudioWaterfall
             // Must be assigned before the values below, since setting them raises the change
             // handlers, which write back through this field.
             this._awfProcessor = awfProcessor;
-            // The saved choice: Visible reads false until the host's window shows.
-            this.enableAudioWaterfallCheckBox.Checked = SDRSharp.Radio.Utils.GetBooleanSetting( "enableAudioWaterfall" );
+            this.enableAudioWaterfallCheckBox.Checked = awfProcessor.Control.Visible;
             // TrackBar.Value throws if outside the designer ranges: Offset 0–40, Contrast 0–24,
             // Range 0–150.
             this.OffsetAudioWaterfall.Value = awfProcessor.Offset;
