@@ -19,7 +19,7 @@ namespace SDRSharp.SatelliteTracker
             } 
         }
 
-        public UserControl GuiControl 
+        public UserControl Gui 
         { 
             get 
             { 
