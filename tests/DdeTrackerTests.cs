@@ -165,6 +165,7 @@ namespace SDRSharp.Tests
 
         private readonly List<TrackerRig> _trackers = new List<TrackerRig>();
         private DdeTrackingPlugin _plugin;
+        private Form _window;
 
         public DdeTrackerTests()
         {
@@ -190,6 +191,7 @@ namespace SDRSharp.Tests
                 TrackerRig.Pump(() => Find<GroupBox>("trackerGroupBox").Text.EndsWith("not connected"), "the end of the conversation");
                 _plugin.Close();
             }
+            _window?.Dispose();
             _trackers.ForEach(t => t.Dispose());
             File.Delete(ScheduleFile);
         }
@@ -397,7 +399,9 @@ namespace SDRSharp.Tests
         {
             var control = HostTests.StartedControl(out _);
             Tracker("WxTrack", "NOAA 18", 137912500, 45.6, 7.8);
-            Join(control);
+            _window = new Form();
+            _window.Controls.Add(Join(control));
+            _window.Show();
             TrackerRig.Pump(() => Find<GroupBox>("trackerGroupBox").Text == "Orbitron not connected", "the panel's state");
 
             TrackerRig.InDialog<DdeTrackingConfigForm>(() => Find<Button>("optionBtn").PerformClick(), dialog =>
@@ -410,10 +414,16 @@ namespace SDRSharp.Tests
                 Assert.Equal("Tracking", TrackerRig.Find<TextBox>(dialog, "itemTb").Text);
             });
 
+            Assert.True(_window.Enabled);
             TrackerRig.Pump(() => Find<GroupBox>("trackerGroupBox").Text == "WxTrack connected", "the chosen tracker");
             TrackerRig.Pump(() => Find<Label>("nameValueLbl").Text == "NOAA18", "the satellite of the chosen tracker");
             Assert.Equal("137912500 Hz", Find<Label>("frequencyValueLbl").Text);
             Assert.Equal("WXTrack", Utils.GetStringSetting("DDESelectedTracker", null));
+
+            // The dialog opens again with the choice.
+            TrackerRig.InDialog<DdeTrackingConfigForm>(() => Find<Button>("optionBtn").PerformClick(),
+                dialog => Assert.True(TrackerRig.Find<RadioButton>(dialog, "wxTrackRadioBtn").Checked));
+            Assert.True(_window.Enabled);
         }
 
         [Fact]

@@ -71,10 +71,9 @@ namespace SDRSharp.DDETracker
         private void DdeTrackingConfig_FormClosing(object sender, FormClosingEventArgs e)
         {
             SaveSettings();
-            // Cancelling keeps the form and its controls alive so the owner can show it again.
-            // Every close attempt only hides it.
-            e.Cancel = true;
-            Hide();
+            // Shown with ShowDialog, the form is only hidden on close, so the owner can show it
+            // again. (Cancelling the close and hiding it instead left the host's window disabled
+            // under Mono.)
         }
 
         private void SaveSettings()
