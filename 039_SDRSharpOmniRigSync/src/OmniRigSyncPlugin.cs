@@ -216,8 +216,9 @@ namespace SDRSharp.OmniRigSync
                 if (OmniRigEngine == null)
                 {
                     // Creating the engine through its ProgID throws when the COM server is not
-                    // registered. The catch below reports that case.
-                    OmniRigEngine = (OmniRigX)Activator.CreateInstance(Type.GetTypeFromProgID("OmniRig.OmniRigX"));
+                    // registered. The catch below reports that case. Mono has no COM activation
+                    // (GetTypeFromProgID throws there): the OmniRig assembly's class of that name is taken.
+                    OmniRigEngine = (OmniRigX)Activator.CreateInstance(Type.GetType("OmniRig.OmniRigX, OmniRig") ?? Type.GetTypeFromProgID("OmniRig.OmniRigX"));
                     if (OmniRigEngine.InterfaceVersion < 257 && OmniRigEngine.InterfaceVersion > 665)
                     {
                         // Check for version compatability
