@@ -11,6 +11,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 using System.Linq;
+using SDRSharp.BasebandRecorder;
 
 namespace SDRSharp.ShortWaveInfo
 {
@@ -39,7 +40,7 @@ namespace SDRSharp.ShortWaveInfo
         private int _currentFrequencyBand = -1;      //!< Current frequency band (EG: 19 = 19m)
         private bool _showAokiLog;                   //!< Show log status window for the local AOKI loader
         private bool _isTelerikSDRSharp = false;      //!< Improve appearance when using the Telerik SDR# dll's
-        private bool _seenExcelDll = true;           //!< Set to false if Excel.dll is not found in the application folder
+        private bool _seenExcelDll = true;           //!< Set to false if ExcelDataReader.dll is not found in the application folder
         private Color _foreColor = SystemColors.ControlText; //!< Foreground color
         private Color _backColor = SystemColors.Control;     //!< Backround color
 
@@ -83,7 +84,7 @@ namespace SDRSharp.ShortWaveInfo
                 searchWidthNumericUpDown.Value = _searchWidthKHz;
 
                 String path = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
-                if (System.IO.File.Exists(path + "\\Excel.dll") == true)
+                if (System.IO.File.Exists(Path.Combine(path, "ExcelDataReader.dll")) == true)
                 {
                     _aokiFilePath = Utils.GetStringSetting("AokiFilePath", string.Empty);
                     _useLocalFrequencyList = Utils.GetBooleanSetting("UseLocalFrequencyList", false);
@@ -91,7 +92,7 @@ namespace SDRSharp.ShortWaveInfo
                 }
                 else
                 {
-                    if (System.IO.File.Exists(path + "\\Plugins\\Excel.dll") == true)
+                    if (System.IO.File.Exists(Path.Combine(path, "Plugins", "ExcelDataReader.dll")) == true)
                     {
                         _aokiFilePath = Utils.GetStringSetting("AokiFilePath", string.Empty);
                         _useLocalFrequencyList = Utils.GetBooleanSetting("UseLocalFrequencyList", false);
@@ -99,7 +100,7 @@ namespace SDRSharp.ShortWaveInfo
                     }
                     else
                     {
-                        // Excel.dll not found in application folder!
+                        // ExcelDataReader.dll not found in application folder!
                         _seenExcelDll = false;
                         _aokiFilePath = String.Empty;
                         _useLocalFrequencyList = false;
@@ -446,7 +447,7 @@ namespace SDRSharp.ShortWaveInfo
                 stationInfoTextBox.Text = "Searching for " + frequency.ToString() + " kHz...";
 
                 stageName = "TMR: create query string";
-                string url = "https://www.short-wave.info/index.php";
+                string url = Utils.GetStringSetting("ShortWaveInfoUrl", "https://www.short-wave.info/index.php");
                 string formData =
                   "?&freq=" + frequency.ToString() + "&porm=" + _searchWidthKHz.ToString() + "&timbus=NOW";
 
@@ -980,7 +981,7 @@ namespace SDRSharp.ShortWaveInfo
             {
                 if (_seenExcelDll == false)
                 {
-                    MessageBox.Show(String.Format("'Excel.dll' file has not been installed\n\nThe local AOKI list feature is disabled"));
+                    MessageBox.Show(String.Format("'ExcelDataReader.dll' file has not been installed\n\nThe local AOKI list feature is disabled"));
                     return;
                 }
 
