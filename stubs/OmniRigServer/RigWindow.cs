@@ -28,7 +28,7 @@ namespace OmniRigServer
                 var number = rig.Number;
                 var group = new GroupBox { Text = "Rig " + number + ": " + rig.Type, Location = new Point(8, 8 + i * 90), Size = new Size(284, 82) };
                 _frequency[i] = new NumericUpDown { Name = "rig" + number + "Frequency", Maximum = int.MaxValue, Increment = 100, ThousandsSeparator = true, Location = new Point(10, 22), Width = 130 };
-                _mode[i] = new ComboBox { Name = "rig" + number + "Mode", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(150, 22), Width = 120 };
+                _mode[i] = new ComboBox { Name = "rig" + number + "Mode", DropDownStyle = ComboBoxStyle.DropDownList, Location = new Point(165, 22), Width = 105 };
                 _mode[i].Items.AddRange(ModeNames);
                 _online[i] = new CheckBox { Name = "rig" + number + "Online", Text = "On-line", Location = new Point(10, 52), AutoSize = true };
                 group.Controls.AddRange(new Control[] { _frequency[i], _mode[i], _online[i], new Label { Text = "Hz", Location = new Point(142, 25), AutoSize = true } });
