@@ -380,7 +380,7 @@ namespace SDRSharp.TortaNix
                     // Refresh before reading the buffer so the file holds what the strip currently
                     // shows.
                     RefreshCwTextView();
-                    string diag = SDRSharp.TortaNix.CwProbe.Report(Convert.ToString(GetControlProperty("Frequency")), CurrentDetectorName());
+                    string diag = CwProbe.Report(Convert.ToString(GetControlProperty("Frequency")), CurrentDetectorName());
                     string display = _cwStrip == null ? "absent" : "Visible=" + _cwStrip.Visible + "; Bounds=" + _cwStrip.Bounds +
                         "; TextLength=" + _cwStrip.TextLength + "; Parent=" + (_cwStrip.Parent == null ? "aucun" : _cwStrip.Parent.Name);
                     string content = BuildCwExport(_cwDecoded.ToString(), diag, display);
