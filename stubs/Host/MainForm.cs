@@ -19,7 +19,7 @@ namespace SDRSharp.Host
         private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Left, Width = 340 };
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
         private readonly Button _playButton = new Button { Text = "Start", Name = "playStopButton" };
-        private readonly NumericUpDown _frequency = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000 };
+        private readonly NumericUpDown _frequency = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000, Name = "vfoFrequencyEdit" };
         private readonly NumericUpDown _center = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000 };
         private readonly ComboBox _detector = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 70 };
         private readonly NumericUpDown _bandwidth = new NumericUpDown { Maximum = 300000, Width = 80, Increment = 100 };
