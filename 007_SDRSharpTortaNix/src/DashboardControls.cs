@@ -91,10 +91,12 @@ namespace SDRSharp.TortaNix
     }
 
     /// <summary>
-    /// The S-meter bar: a gradient bar filled in proportion to the signal (0 to 60 dB SNR).
+    /// The S-meter: its title and reading on top, an S-unit scale (S1 at 0 dB SNR, one unit each
+    /// 6 dB, S9 at 48 dB, then up to +20) and the bar filled to the signal.
     /// </summary>
     internal sealed class MeterBar : Control
     {
+        private const double FullScaleDb = 68.0;
         private double _signalDb;
 
         public MeterBar()
@@ -117,11 +119,19 @@ namespace SDRSharp.TortaNix
         {
             base.OnPaint(e);
             Graphics g = e.Graphics;
-            Rectangle track = new Rectangle(2, Math.Max(0, Height / 2 - 4), Math.Max(1, Width - 5), 8);
+            g.SmoothingMode = SmoothingMode.AntiAlias;
+            double db = Math.Max(0.0, _signalDb);
+            int s = 1 + (int)(db / 6.0);
+            string reading = (s <= 9 ? "S" + s : "S9+" + (int)Math.Round(db - 48.0)) + "   SNR " + db.ToString("0.0") + " dB";
+            using (Font bold = new Font(Font.FontFamily, 6.9f, FontStyle.Bold))
+            {
+                TextRenderer.DrawText(g, "S-MÈTRE", bold, new Rectangle(6, 4, Width / 2, 16), Color.White, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+                TextRenderer.DrawText(g, reading, bold, new Rectangle(Width / 3, 4, Width - Width / 3 - 6, 16), Color.White, TextFormatFlags.Right | TextFormatFlags.VerticalCenter);
+            }
+            Rectangle track = new Rectangle(8, Math.Max(22, Height / 2), Math.Max(1, Width - 17), 9);
             using (SolidBrush back = new SolidBrush(Color.FromArgb(8, 30, 50)))
                 g.FillRectangle(back, track);
-            double fraction = Math.Max(0.0, Math.Min(1.0, _signalDb / 60.0));
-            int fill = (int)Math.Round(track.Width * fraction);
+            int fill = (int)Math.Round(track.Width * Math.Min(1.0, db / FullScaleDb));
             if (fill > 0)
             {
                 using (LinearGradientBrush brush = new LinearGradientBrush(track, Color.FromArgb(0, 210, 245), Color.FromArgb(70, 235, 120), LinearGradientMode.Horizontal))
@@ -129,6 +139,19 @@ namespace SDRSharp.TortaNix
             }
             using (Pen pen = new Pen(Color.FromArgb(0, 150, 200)))
                 g.DrawRectangle(pen, track);
+            string[] marks = { "1", "3", "5", "7", "9", "+20" };
+            double[] at = { 0, 12, 24, 36, 48, 68 };
+            using (Font small = new Font(Font.FontFamily, 6.3f))
+            using (Pen tick = new Pen(Color.FromArgb(72, 138, 162)))
+            {
+                for (int i = 0; i < marks.Length; i++)
+                {
+                    int x = track.X + (int)Math.Round(track.Width * at[i] / FullScaleDb);
+                    g.DrawLine(tick, x, track.Bottom + 1, x, track.Bottom + 4);
+                    TextRenderer.DrawText(g, marks[i], small, new Rectangle(x - 14, track.Bottom + 4, 28, 14), at[i] > 48 ? Color.FromArgb(255, 130, 100) : Color.FromArgb(190, 210, 225),
+                        TextFormatFlags.HorizontalCenter | TextFormatFlags.Top | TextFormatFlags.NoPadding);
+                }
+            }
         }
     }
 
@@ -154,8 +177,8 @@ namespace SDRSharp.TortaNix
         }
 
         /// <summary>
-        /// Copies the display as it is now; its light pixels (the digits) become DigitColor, the
-        /// rest the overlay's background.
+        /// Copies the display as it is now; the pixels that stand out from its background (the
+        /// digits) become DigitColor, the rest the overlay's background.
         /// </summary>
         public void RefreshSnapshot()
         {
@@ -167,6 +190,7 @@ namespace SDRSharp.TortaNix
                 source.DrawToBitmap(picture, new Rectangle(0, 0, source.Width, source.Height));
                 Color back = BackColor;
                 Color bg = source.BackColor;
+                int digits = 0;
                 for (int y = 0; y < picture.Height; y++)
                 {
                     for (int x = 0; x < picture.Width; x++)
@@ -174,9 +198,18 @@ namespace SDRSharp.TortaNix
                         Color p = picture.GetPixel(x, y);
                         // The digits are what stands out from the display's background, lighter or
                         // darker.
-                        bool digit = Math.Abs(p.R - bg.R) + Math.Abs(p.G - bg.G) + Math.Abs(p.B - bg.B) > 180;
+                        bool digit = Math.Abs(p.R - bg.R) + Math.Abs(p.G - bg.G) + Math.Abs(p.B - bg.B) > 180 && p.A > 0;
+                        if (digit) digits++;
                         picture.SetPixel(x, y, digit ? DigitColor : back);
                     }
+                }
+                // A display that cannot be drawn into a bitmap shows its digits as its text.
+                if (digits == 0 && !string.IsNullOrEmpty(source.Text))
+                {
+                    using (Graphics g = Graphics.FromImage(picture))
+                    using (Font font = new Font(Font.FontFamily, Math.Max(8f, picture.Height * 0.55f), FontStyle.Bold, GraphicsUnit.Pixel))
+                        TextRenderer.DrawText(g, source.Text, font, new Rectangle(0, 0, picture.Width, picture.Height), DigitColor, back,
+                            TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.SingleLine);
                 }
             }
             catch
