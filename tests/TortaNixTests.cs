@@ -273,8 +273,9 @@ namespace SDRSharp.Tests
 
         /// <summary>
         /// Runs the action while a timer answers the dialogs it opens: each file dialog gets the
-        /// next path and is confirmed, each message box is answered Yes, and each other dialog
-        /// goes to the handler, which fills it in and closes it.
+        /// next path and is confirmed, each message box is answered Yes (or its only button), and
+        /// each other dialog goes to the handler, which fills it in and closes it. Returns the
+        /// message boxes' texts.
         /// </summary>
         private static List<string> Answer(Action action, Queue<string> paths, Action<Form> dialog = null)
         {
