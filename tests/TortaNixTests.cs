@@ -31,6 +31,9 @@ namespace SDRSharp.Tests
         public TortaNixTests()
         {
             DeleteFiles();
+            // Mono's file dialogs open on the desktop folder when they remember no other, and show
+            // an error box where it is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
         }
 
         public void Dispose()
