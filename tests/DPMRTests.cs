@@ -17,18 +17,40 @@ namespace SDRSharp.Tests
     /// <summary>
     /// The dPMR plug-in joined to the host's control, with the plain decoder stand-in (no voice).
     /// </summary>
-    public class DPMRTests : IDisposable
+    public class DPMRTests : DigitalVoiceTests<DPMRPlugin>
     {
-        private readonly DigitalVoiceRig _rig = new DigitalVoiceRig("dpmr");
+        public DPMRTests() : base("dpmr", "isDpmrLabel", "SDRSharp.DPMR.dll", "dpmr_full.dll")
+        {
+        }
+    }
+
+    /// <summary>
+    /// The tests of a digital voice plug-in (dPMR, APCO): the two are built alike and differ in
+    /// their names, their settings' prefix and their decoder library.
+    /// </summary>
+    public abstract class DigitalVoiceTests<TPlugin> : IDisposable where TPlugin : ISharpPlugin, new()
+    {
+        private readonly DigitalVoiceRig _rig;
+        private readonly string _voiceLabel;
+        private readonly string _assembly;
+        private readonly string _decoder;
+
+        protected DigitalVoiceTests(string settings, string voiceLabel, string assembly, string decoder)
+        {
+            _rig = new DigitalVoiceRig(settings);
+            _voiceLabel = voiceLabel;
+            _assembly = assembly;
+            _decoder = decoder;
+        }
 
         public void Dispose()
         {
             _rig.Dispose();
         }
 
-        private DPMRPlugin Join(SharpControl control)
+        private TPlugin Join(SharpControl control)
         {
-            return _rig.Join(new DPMRPlugin(), control);
+            return _rig.Join(new TPlugin(), control);
         }
 
         [Fact]
@@ -75,7 +97,7 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
-        public void StatusShowsNoDpmrNoVoiceAndTheBufferUseWhilePlaying()
+        public void StatusShowsNoDigitalModeNoVoiceAndTheBufferUseWhilePlaying()
         {
             var control = HostTests.StartedControl(out var source);
             var plugin = Join(control);
@@ -85,7 +107,7 @@ namespace SDRSharp.Tests
             _rig.Push(source, 5);
             _rig.Tick();
             Assert.True(DigitalVoiceRig.Find<Label>(plugin, "bufferLabel").Visible);
-            Assert.False(DigitalVoiceRig.Find<Label>(plugin, "isDpmrLabel").Visible);
+            Assert.False(DigitalVoiceRig.Find<Label>(plugin, _voiceLabel).Visible);
             Assert.False(DigitalVoiceRig.Find<Label>(plugin, "voiceLabel").Visible);
             Assert.StartsWith("Buffer: use ", DigitalVoiceRig.Find<Label>(plugin, "bufferLabel").Text);
 
@@ -97,12 +119,12 @@ namespace SDRSharp.Tests
         [Fact]
         public void InstallCheckWantsThePlugInAndTheDecoderInOneFolder()
         {
-            Assert.Equal("ERROR: Did not find 'dpmr_full.dll'",
-                _rig.CheckInstall(new DPMRPlugin(), "SDRSharp.DPMR.dll"));
-            Assert.Equal("ERROR: 'SDRSharp.DPMR.dll' and 'dpmr_full.dll' are not in same folder",
-                _rig.CheckInstall(new DPMRPlugin(), "Plugins/SDRSharp.DPMR.dll", "dpmr_full.dll"));
-            Assert.Equal("ERROR: Should only be one copy of 'dpmr_full.dll'",
-                _rig.CheckInstall(new DPMRPlugin(), "SDRSharp.DPMR.dll", "dpmr_full.dll", "old/dpmr_full.dll"));
+            Assert.Equal("ERROR: Did not find '" + _decoder + "'",
+                _rig.CheckInstall(new TPlugin(), _assembly));
+            Assert.Equal("ERROR: '" + _assembly + "' and '" + _decoder + "' are not in same folder",
+                _rig.CheckInstall(new TPlugin(), "Plugins/" + _assembly, _decoder));
+            Assert.Equal("ERROR: Should only be one copy of '" + _decoder + "'",
+                _rig.CheckInstall(new TPlugin(), _assembly, _decoder, "old/" + _decoder));
         }
 
         [Fact]
