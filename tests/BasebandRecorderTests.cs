@@ -386,6 +386,34 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
+        public void ARecordingStartedByCommandAtRadioStartHasTheStreamsRate()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            GC.Collect();
+            Utils.SaveSetting("BasebandRecorder.WriteFolder", _folder);
+            var control = HostTests.StartedControl(out var source);
+            source.Samplerate = 96000;
+            var plugin = new BasebandRecorderPlugin();
+            plugin.Initialize(control);
+            _plugins.Add(plugin);
+            var remote = new PluginsComProxy(command => { });
+            control.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "StartRadio")
+                {
+                    remote.SetCommand("baseband_recorder_Start");
+                }
+            };
+
+            control.StartRadio();
+            source.Push(Tone(0, 4800));
+            remote.SetCommand("baseband_recorder_Stop");
+
+            Assert.Equal(96000u, ReadWav(Files().Single()).SampleRate);
+        }
+
+        [Fact]
         public void StoppingTheRadioClosesTheRecording()
         {
             var gui = Recorder(out var control, out var source);

@@ -185,16 +185,18 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
-        public void ADeviceThatStopsStreamingIsReportedHung()
+        public void TheHostStopsTheRadioWhenTheDeviceStopsStreaming()
         {
             Environment.SetEnvironmentVariable("HFSPY_STANDIN_BLOCKS", "2");
             var io = new HFSpyIO();
             try
             {
                 var control = IQRecorder.Open(io, out _);
+                var stopped = false;
+                control.PropertyChanged += (s, e) => stopped |= e.PropertyName == "StopRadio";
                 control.StartRadio();
-                Assert.True(IQRecorder.PumpUntil(() => io.IsDeviceHung));
-                control.StopRadio();
+                Assert.True(IQRecorder.PumpUntil(() => !control.IsPlaying));
+                Assert.True(stopped);
                 Assert.False(io.IsDeviceHung);
             }
             finally

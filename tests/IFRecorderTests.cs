@@ -152,7 +152,7 @@ namespace SDRSharp.Tests
             control.SquelchEnabled = true;
             BasebandRecorderTests.MouseUp(Find<Button>(gui, "recBtn"), MouseButtons.Left);
             Assert.False(Find<CheckBox>(gui, "recordOnlyActivityCheckBox").Enabled);
-            source.Push(BasebandRecorderTests.Tone(0, 4800));
+            source.Push(new Complex[4800]);
             var waiting = Find<Label>(gui, "waitingLabel");
             var seen = false;
             for (var i = 0; i < 12 && !seen; i++)

@@ -333,7 +333,7 @@ namespace SDRSharp.Tests
 
             for (var i = 0; i < 6; i++)
             {
-                source.Push(Iq(10000, 0.3));
+                source.Push(Iq(2000, 0.3));
                 Tick(panel);
             }
             var signal = Field<Label>(panel, "_valueLabel").Text;
@@ -438,6 +438,28 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
+        public void ScanPassesAnEmptyFavouriteBesideACarrierAndStopsOnTheCarrier()
+        {
+            WriteFavorites(Alpha, Bravo);
+            var control = Radio(out var source);
+            var scanner = Open(Join(control));
+            SelectOnly(scanner, "Test A", "Test B");
+            SetThreshold(scanner, "Test A", 30);
+            SetThreshold(scanner, "Test B", 30);
+
+            MouseDown(Button(scanner, "LANCER LE SCAN"));
+            // Bravo's carrier, 10 kHz from Alpha, is in the band but not in Alpha's channel.
+            source.Push(Iq(20000, 0.3));
+            Tick(scanner);
+            Assert.Equal(100020000L, control.Frequency);
+            source.Push(Iq(20000, 0.3));
+            Tick(scanner);
+
+            Assert.Equal(100020000L, control.Frequency);
+            Assert.True(V<bool>(scanner, "HasSignal"));
+        }
+
+        [Fact]
         public void HoldNextResumeAndStopDriveTheScanAndStopRestoresTheUsersSettings()
         {
             WriteFavorites(Alpha, Bravo);
@@ -460,14 +482,14 @@ namespace SDRSharp.Tests
             Assert.Equal(100020000L, control.Frequency);
             Assert.False(V<bool>(scanner, "IsHeld"));
 
-            // A carrier over 30 dB: listening; it lasts the listen limit (AUTO: 20 ticks), then
-            // the scan moves on.
-            source.Push(Iq(5000, 0.3));
+            // A carrier over 30 dB on Bravo: listening; it lasts the listen limit (AUTO: 20
+            // ticks), then the scan moves on.
+            source.Push(Iq(20000, 0.3));
             Tick(scanner);
             Assert.True(V<bool>(scanner, "HasSignal"));
             for (var i = 1; i < 20; i++)
             {
-                source.Push(Iq(5000, 0.3));
+                source.Push(Iq(20000, 0.3));
                 Tick(scanner);
             }
             Assert.Equal(100010000L, control.Frequency);

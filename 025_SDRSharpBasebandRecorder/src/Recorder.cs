@@ -150,6 +150,12 @@ namespace SDRSharp.BasebandRecorder
                 Monitor.PulseAll(_sync);
             }
             _writer.Join();
+            // The rate the blocks came at: a recording started before the stream's first block
+            // saw none.
+            if (_processor.SampleRate > 0)
+            {
+                SampleRate = _processor.SampleRate;
+            }
             try
             {
                 WriteHeader(new WavFormatHeader(SampleFormat, (uint)Math.Round(SampleRate)));

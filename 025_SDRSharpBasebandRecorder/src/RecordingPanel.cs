@@ -500,7 +500,7 @@ namespace SDRSharp.BasebandRecorder
                 _sessionRecFileCount = 1;
                 lastRecTimeLabel.Text = "Total: 00h:00m.00s";
                 _sessionTotalSeconds = 0;
-                long freeSpace = GetTotalFreeSpace();
+                long freeSpace = _availHddSpace = GetTotalFreeSpace();
                 // GetTotalFreeSpace returns -1 when the drive is not ready. That is below the
                 // minimum too, so it is told apart here only for the message.
                 if (freeSpace < MIN_ALLOWED_HDD_REMAIN)

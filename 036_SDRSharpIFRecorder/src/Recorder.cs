@@ -148,6 +148,12 @@ namespace SDRSharp.IFRecorder
                 Monitor.PulseAll(_sync);
             }
             _writer.Join();
+            // The rate the blocks came at: a recording started before the stream's first block
+            // saw none.
+            if (_processor.SampleRate > 0)
+            {
+                SampleRate = _processor.SampleRate;
+            }
             try
             {
                 WriteHeader();

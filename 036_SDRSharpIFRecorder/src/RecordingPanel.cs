@@ -620,7 +620,7 @@ namespace SDRSharp.IFRecorder
                 lastRecTimeLabel.Text = "Total: 00h:00m.00s"; // Compressed time.
                 _sessionTotalSeconds = 0;
 
-                var freeSpaceLeft = GetTotalFreeSpace();
+                var freeSpaceLeft = _availHddSpace = GetTotalFreeSpace();
                 if (freeSpaceLeft >= MIN_ALLOWED_HDD_REMAIN)
                 {
                     RecordStart();

@@ -1,5 +1,7 @@
-// Stand-in for the host program's "open IQ file" step: hands a file to the WAV player front-end.
+// Stand-in for the host program's "open IQ file" step: hands a file to the WAV player front-end;
+// a file it can't open throws the player's own exception.
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace SDRSharp.Host
 {
@@ -8,7 +10,14 @@ namespace SDRSharp.Host
         public static void Open(object source, string fileName)
         {
             var open = source.GetType().GetMethod("OpenFile", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { typeof(string) }, null);
-            open?.Invoke(source, new object[] { fileName });
+            try
+            {
+                open?.Invoke(source, new object[] { fileName });
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
         }
     }
 }

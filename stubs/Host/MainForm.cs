@@ -23,12 +23,20 @@ namespace SDRSharp.Host
         private readonly SpectrumAnalyzer _analyzer = new SpectrumAnalyzer { Dock = DockStyle.Fill, Name = "spectrumAnalyzer" };
         private readonly Panel _centerPanel = new Panel { Dock = DockStyle.Fill, Name = "centerPanel" };
         private readonly Button _playButton = new Button { Text = "Start", Name = "playStopButton" };
-        private readonly NumericUpDown _frequency = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000, Name = "vfoFrequencyEdit" };
+        private readonly FrequencyEdit _frequency = new FrequencyEdit { Maximum = 10000000000, Width = 110, Increment = 1000, Name = "vfoFrequencyEdit" };
         private readonly NumericUpDown _center = new NumericUpDown { Maximum = 10000000000, Width = 110, Increment = 1000 };
         private readonly ComboBox _detector = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 70 };
         private readonly NumericUpDown _bandwidth = new NumericUpDown { Maximum = 300000, Width = 80, Increment = 100 };
         private readonly TrackBar _gain = new TrackBar { Maximum = 60, Width = 100, TickStyle = TickStyle.None };
         private bool _updating;
+
+        /// <summary>
+        /// The frequency box, with the value it shows as the Frequency that plug-ins read (007).
+        /// </summary>
+        private class FrequencyEdit : NumericUpDown
+        {
+            public long Frequency => (long)Value;
+        }
 
         public MainForm(IList<string> pluginFilters, string sourceFilter, string iqFile)
         {
@@ -80,6 +88,13 @@ namespace SDRSharp.Host
             {
                 AddTab(plugin.DisplayName, plugin.Gui);
             }
+            // Every panel loads with the window (its Load runs when its tab is first shown), as
+            // where the host shows all panels at once.
+            foreach (TabPage page in _tabs.TabPages)
+            {
+                _tabs.SelectedTab = page;
+            }
+            _tabs.SelectedIndex = 0;
             ShowState();
         }
 
@@ -98,13 +113,9 @@ namespace SDRSharp.Host
                 return;
             }
             var source = PluginLoader.Create<IFrontendController>(types[0]);
-            if (iqFile != null)
-            {
-                IQFile.Open(source, Path.GetFullPath(iqFile));
-            }
             try
             {
-                _control.OpenSource(source);
+                _control.OpenSource(source, iqFile == null ? null : Path.GetFullPath(iqFile));
             }
             catch (Exception e)
             {

@@ -16,9 +16,12 @@ namespace SDRSharp.Host
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
         private readonly StreamPipeline _pipeline;
 
+        private readonly Timer _hangWatch = new Timer { Interval = 500 };
+
         public SharpControl()
         {
             _pipeline = new StreamPipeline(this);
+            _hangWatch.Tick += (s, e) => StopIfHung();
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
@@ -124,12 +127,17 @@ namespace SDRSharp.Host
 
         /// <summary>
         /// Makes the front-end the IQ source, as the host does when one is chosen: hands it this
-        /// control, opens it, and tunes to the frequency it opened at.
+        /// control, gives it the IQ file where one is named, opens it, and tunes to the frequency
+        /// it opened at. A file or source that fails throws; the source stays chosen.
         /// </summary>
-        public void OpenSource(IFrontendController source)
+        public void OpenSource(IFrontendController source, string iqFile = null)
         {
             (source as IControlAwareObject)?.SetControl(this);
             Source = source;
+            if (iqFile != null)
+            {
+                IQFile.Open(source, iqFile);
+            }
             source.Open();
             if (source is ITunableSource tunable)
             {
@@ -145,9 +153,10 @@ namespace SDRSharp.Host
             {
                 return;
             }
-            _pipeline.Start();
+            _pipeline.Start((Source as IIQStreamController)?.Samplerate ?? 0);
             Source.Start(_pipeline.ProcessIQ);
             IsPlaying = true;
+            _hangWatch.Start();
             OnPropertyChanged("StartRadio");
         }
 
@@ -157,10 +166,23 @@ namespace SDRSharp.Host
             {
                 return;
             }
+            _hangWatch.Stop();
             Source.Stop();
             _pipeline.Stop();
             IsPlaying = false;
             OnPropertyChanged("StopRadio");
+        }
+
+        /// <summary>
+        /// Stops the radio once a source that reports its device hung (IsDeviceHung) does so.
+        /// </summary>
+        private void StopIfHung()
+        {
+            var hung = Source?.GetType().GetProperty("IsDeviceHung");
+            if (hung != null && (bool)hung.GetValue(Source))
+            {
+                StopRadio();
+            }
         }
 
         /// <summary>

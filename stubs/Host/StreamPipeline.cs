@@ -62,11 +62,23 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// Opens the default sound output, where there is one.
+        /// Gives every hook the stream's rate at its place in the chain, then opens the default
+        /// sound output, where there is one.
         /// </summary>
-        public void Start()
+        public void Start(double rate)
         {
             _rate = 0;
+            if (rate > 0)
+            {
+                Configure(rate);
+                lock (_hooks)
+                {
+                    foreach (var hook in _hooks)
+                    {
+                        SetRate(hook.Key, hook.Value == ProcessorType.RawIQ ? rate : hook.Value == ProcessorType.FilteredAudioOutput ? AudioRate : _demodRate);
+                    }
+                }
+            }
             var device = AudioDevice.GetDevices(DeviceDirection.Output).FirstOrDefault(d => d.IsDefault);
             if (device == null)
             {
@@ -193,17 +205,11 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// The IQ power spectrum for the analyzer, a few times a second.
+        /// The IQ power spectrum of each block, which gives the tuned channel's level, and for
+        /// the analyzer a few times a second.
         /// </summary>
         private void Spectrum(Complex* data, int length, double rate)
         {
-            _sinceSpectrum += length / rate;
-            var analyzer = _control.Analyzer;
-            if (_sinceSpectrum < SpectrumInterval || analyzer == null || !analyzer.IsHandleCreated)
-            {
-                return;
-            }
-            _sinceSpectrum = 0;
             fixed (Complex* fft = _fft)
             fixed (float* window = _fftWindow)
             fixed (float* power = _power)
@@ -216,10 +222,15 @@ namespace SDRSharp.Host
                 Fourier.ForwardTransform(fft, FftSize, true);
                 Fourier.SpectrumPower(fft, power, FftSize, 0);
             }
+            Snr = ChannelLevel(rate);
+            _sinceSpectrum += length / rate;
+            var analyzer = _control.Analyzer;
+            if (_sinceSpectrum < SpectrumInterval || analyzer == null || !analyzer.IsHandleCreated)
+            {
+                return;
+            }
+            _sinceSpectrum = 0;
             var spectrum = (float[])_power.Clone();
-            var sorted = (float[])spectrum.Clone();
-            Array.Sort(sorted);
-            Snr = sorted[sorted.Length - 1] - sorted[sorted.Length / 2];
             analyzer.BeginInvoke(new Action(() =>
             {
                 fixed (float* p = spectrum)
@@ -229,17 +240,53 @@ namespace SDRSharp.Host
             }));
         }
 
+        /// <summary>
+        /// The tuned channel's level: its highest bin within Frequency ± FilterBandwidth/2 over
+        /// the band's noise (the median bin); 0 with the channel outside the band.
+        /// </summary>
+        private float ChannelLevel(double rate)
+        {
+            var binWidth = rate / FftSize;
+            var offset = _control.Frequency - _control.CenterFrequency;
+            var half = _control.FilterBandwidth / 2.0;
+            var first = Math.Max(0, (int)Math.Round((offset - half) / binWidth) + FftSize / 2);
+            var last = Math.Min(FftSize - 1, (int)Math.Round((offset + half) / binWidth) + FftSize / 2);
+            if (first > last)
+            {
+                return 0;
+            }
+            var peak = float.MinValue;
+            for (var i = first; i <= last; i++)
+            {
+                peak = Math.Max(peak, _power[i]);
+            }
+            var sorted = (float[])_power.Clone();
+            Array.Sort(sorted);
+            return peak - sorted[sorted.Length / 2];
+        }
+
+        /// <summary>
+        /// Set only when it changes: a hook may rebuild its filters when it is set.
+        /// </summary>
+        private static void SetRate(object hook, double rate)
+        {
+            if (hook is IIQProcessor iq && iq.SampleRate != rate)
+            {
+                iq.SampleRate = rate;
+            }
+            else if (hook is IRealProcessor real && real.SampleRate != rate)
+            {
+                real.SampleRate = rate;
+            }
+        }
+
         private void Run(ProcessorType type, Complex* buffer, int length, double rate)
         {
             foreach (var hook in Hooks(type))
             {
                 if (hook is IIQProcessor processor)
                 {
-                    // Set only when it changes: a hook may rebuild its filters when it is set.
-                    if (processor.SampleRate != rate)
-                    {
-                        processor.SampleRate = rate;
-                    }
+                    SetRate(processor, rate);
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
@@ -254,11 +301,7 @@ namespace SDRSharp.Host
             {
                 if (hook is IRealProcessor processor)
                 {
-                    // Set only when it changes: a hook may rebuild its filters when it is set.
-                    if (processor.SampleRate != rate)
-                    {
-                        processor.SampleRate = rate;
-                    }
+                    SetRate(processor, rate);
                     if (processor.Enabled)
                     {
                         processor.Process(buffer, length);
