@@ -202,7 +202,7 @@ namespace SDRSharp.Tests
                 var meter = All<Control>(plugin.Gui).Single(c => c.GetType().Name == "SignalMeter");
                 control.StartRadio();
                 var noise = AudioPath.Noise(9600, 0.3);
-                var iq = Signal.ComplexTone(5000, 48000, 9600).Select((x, i) => x * 0.01f + new Complex(noise[i], noise[(i + 4800) % 9600])).ToArray();
+                var iq = Signal.ComplexTone(5000, 48000, 9600).Select((x, i) => x * 0.1f + new Complex(noise[i], noise[(i + 4800) % 9600])).ToArray();
                 source.Push(iq);
                 Pump(900);
                 var snr = control.VisualSNR;

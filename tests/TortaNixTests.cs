@@ -422,7 +422,7 @@ namespace SDRSharp.Tests
 
             MouseDown(Button(scanner, "LANCER LE SCAN"));
             Assert.Equal((100010000L, DetectorType.NFM), (control.Frequency, control.DetectorType));
-            // Noise alone: about 10 dB over the median, under A's 30 dB and over B's 2 dB.
+            // Noise alone: about 6 dB over the median, under A's 30 dB and over B's 2 dB.
             source.Push(Iq(0, 0));
             Tick(scanner);
             Assert.Equal((100020000L, DetectorType.AM, 8000), (control.Frequency, control.DetectorType, control.FilterBandwidth));

@@ -19,6 +19,7 @@ namespace SDRSharp.Host
         private readonly List<KeyValuePair<object, ProcessorType>> _hooks = new List<KeyValuePair<object, ProcessorType>>();
         private readonly float[] _fftWindow = FilterBuilder.MakeWindow(WindowType.BlackmanHarris4, FftSize);
         private readonly Complex[] _fft = new Complex[FftSize];
+        private readonly double[] _sum = new double[FftSize];
         private readonly float[] _power = new float[FftSize];
 
         private double _rate;
@@ -205,22 +206,36 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// The IQ power spectrum of each block, which gives the tuned channel's level, and for
-        /// the analyzer a few times a second.
+        /// The IQ power spectrum of each block (its FFT-size parts, each half over the last,
+        /// averaged), which gives the tuned channel's level, and for the analyzer a few times a
+        /// second.
         /// </summary>
         private void Spectrum(Complex* data, int length, double rate)
         {
+            var parts = Math.Max(1, (length - FftSize) / (FftSize / 2) + 1);
+            Array.Clear(_sum, 0, FftSize);
             fixed (Complex* fft = _fft)
             fixed (float* window = _fftWindow)
-            fixed (float* power = _power)
             {
-                for (var i = 0; i < FftSize; i++)
+                for (var part = 0; part < parts; part++)
                 {
-                    fft[i] = i < length ? data[i] : Complex.Zero;
+                    for (var i = 0; i < FftSize; i++)
+                    {
+                        var n = part * FftSize / 2 + i;
+                        fft[i] = n < length ? data[n] : Complex.Zero;
+                    }
+                    Fourier.ApplyFFTWindow(fft, window, FftSize);
+                    Fourier.ForwardTransform(fft, FftSize, true);
+                    for (var i = 0; i < FftSize; i++)
+                    {
+                        _sum[i] += fft[i].Real * (double)fft[i].Real + fft[i].Imag * (double)fft[i].Imag;
+                    }
                 }
-                Fourier.ApplyFFTWindow(fft, window, FftSize);
-                Fourier.ForwardTransform(fft, FftSize, true);
-                Fourier.SpectrumPower(fft, power, FftSize, 0);
+            }
+            // In dB, 0 dB for a full-scale tone, as Fourier.SpectrumPower gives it.
+            for (var i = 0; i < FftSize; i++)
+            {
+                _power[i] = (float)(10.0 * Math.Log10(_sum[i] / ((double)parts * FftSize * FftSize) + 1e-30));
             }
             Snr = ChannelLevel(rate);
             _sinceSpectrum += length / rate;
