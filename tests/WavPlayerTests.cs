@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using SDRSharp.Host;
 using SDRSharp.Radio;
 using SDRSharp.WAVPlayer;
 using Xunit;
@@ -103,6 +105,53 @@ namespace SDRSharp.Tests
             Assert.Empty(shown);
             Assert.Equal(message, error?.Message);
             Assert.Equal(0, player.Samplerate);
+        }
+
+        [Fact]
+        public void ThePictureOfTheFileShowsTheCarrierFromWhereItStarts()
+        {
+            // Ten seconds of faint noise, with a carrier 12 kHz above the centre from half-way on.
+            const int rate = 48000;
+            const int length = 10 * rate;
+            var random = new Random(1);
+            var samples = new float[2 * length];
+            for (var i = 0; i < length; i++)
+            {
+                var carrier = i >= length / 2 ? Complex.FromAngle(2 * Math.PI * 12000 * i / rate) * 0.5f : new Complex(0, 0);
+                samples[2 * i] = carrier.Real + (float)(random.NextDouble() - 0.5) * 0.01f;
+                samples[2 * i + 1] = carrier.Imag + (float)(random.NextDouble() - 0.5) * 0.01f;
+            }
+            var path = TempFile();
+            WriteWav(path, samples, 2, 16, false, rate, false);
+
+            using (var form = new MainForm(new[] { "NoSuchPlugin" }, null, path))
+            {
+                var player = (WAVFileIO)form.Control.Source;
+                player.FFTResolution = 4096;
+                form.Show();
+                var clock = Stopwatch.StartNew();
+                while (player.ImageCalculate && clock.Elapsed.TotalSeconds < 30)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+                Assert.False(player.ImageCalculate);
+
+                var image = form.Controls.Find("wavPlayerImage", true).Single();
+                using (var bitmap = new Bitmap(image.Width, image.Height))
+                {
+                    image.DrawToBitmap(bitmap, new Rectangle(0, 0, image.Width, image.Height));
+                    // The carrier is drawn orange to red; the noise blue, the play position white.
+                    Func<int, int, bool> strong = (x, y) => bitmap.GetPixel(x, y).R > 128 && bitmap.GetPixel(x, y).B < 128;
+                    var column = Enumerable.Range(0, image.Width).OrderByDescending(x => Enumerable.Range(0, image.Height).Count(y => strong(x, y))).First();
+                    var rows = Enumerable.Range(0, image.Height).Where(y => strong(column, y)).ToList();
+
+                    Assert.InRange(column, image.Width * 3 / 4 - 1, image.Width * 3 / 4 + 1);
+                    Assert.InRange(rows.First(), image.Height / 2 - image.Height / 50, image.Height / 2 + 2);
+                    Assert.True(rows.Count > (image.Height - rows.First()) * 0.95, rows.Count + " rows");
+                }
+                form.Close();
+            }
         }
 
         private static string TempFile()

@@ -164,6 +164,7 @@ namespace SDRSharp.WAVPlayer
             this.pluginPositionComboBox.Name = "pluginPositionComboBox";
             this.pluginPositionComboBox.Size = new System.Drawing.Size(102, 21);
             this.pluginPositionComboBox.TabIndex = 11;
+            this.pluginPositionComboBox.SelectedIndexChanged += new System.EventHandler(this.pluginPositionComboBox_SelectedIndexChanged);
             // 
             // hideCursorsCheckBox
             // 

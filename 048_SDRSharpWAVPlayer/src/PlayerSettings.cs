@@ -60,10 +60,6 @@ namespace SDRSharp.WAVPlayer
             _owner.LoopEnable = loopCheckBox.Checked;
         }
 
-        /// <summary>
-        /// The Designer never attaches this handler, so changing the position combo does not update
-        /// the owner.
-        /// </summary>
         private void pluginPositionComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
              _owner.WaterfallPosition = pluginPositionComboBox.SelectedIndex + 2;

@@ -3,21 +3,30 @@ using System.Diagnostics;
 using System.Threading;
 using System.Windows.Forms;
 
+using SDRSharp.Common;
 using SDRSharp.Radio;
 
 namespace SDRSharp.WAVPlayer
 {
     /// <summary>
     /// The WAV file player front-end: plays an IQ file (WAV, RF64, BW64, DSD-IQ or RAW) through
-    /// FileReader in real time at the file's sample rate.
+    /// FileReader in real time at the file's sample rate. Joined to the host's control, it shows a
+    /// picture of the whole file beside the spectrum (FileImage).
     /// </summary>
-    public unsafe class WAVFileIO : IFrontendController, IIQStreamController, IConfigurationPanelProvider
+    public unsafe class WAVFileIO : IFrontendController, IIQStreamController, IConfigurationPanelProvider, IControlAwareObject
     {
         /// <summary>
         /// One block is this part of a second: 50 ms, so that a stream hook gets a few thousand
         /// samples at a time, as the DCS decoder needs.
         /// </summary>
         private const int BlocksPerSecond = 20;
+
+        /// <summary>
+        /// The picture of the file: one row from each of ImageRows blocks spread evenly over it
+        /// (its start at the top), the file's band across ImageColumns (lowest frequency left).
+        /// </summary>
+        internal const int ImageRows = 512;
+        internal const int ImageColumns = 200;
 
         private const string FileFilter = "IQ files (*.wav;*.rf64;*.iq;*.raw;*.bin)|*.wav;*.rf64;*.iq;*.raw;*.bin|All files (*.*)|*.*";
 
@@ -30,6 +39,14 @@ namespace SDRSharp.WAVPlayer
 
         private UserControl _gui;
         private PlayerSettings _playerSettings;
+
+        private ISharpControl _control;
+        private FileImage _image;
+        private Thread _imageThread;
+        private volatile bool _imageStop;
+        private volatile bool _imageCalculate;
+        private float[] _imageLevels;
+        private volatile int _imageRowsDone;
 
         private bool _loopEnable;
         private int _waterfallPosition;
@@ -77,6 +94,7 @@ namespace SDRSharp.WAVPlayer
 
             _fileReader = reader;
             _fileName = fileName;
+            CalculateImage();
         }
 
         #endregion
@@ -114,6 +132,7 @@ namespace SDRSharp.WAVPlayer
         public void Close()
         {
             Stop();
+            StopImage();
             _fileReader = null;
         }
 
@@ -193,8 +212,9 @@ namespace SDRSharp.WAVPlayer
 
                     // Only the frames read from the file count: the last read of a file fills the
                     // rest of the block with what the previous read left. A smaller position means
-                    // a loop back to the start.
-                    int count = (int)(after >= before ? after - before : after);
+                    // a loop back to the start; after a seek (a click on the picture) the block is
+                    // read whole.
+                    int count = (int)Math.Min(blockLength, after >= before ? after - before : after);
 
                     if (count > 0)
                     {
@@ -238,6 +258,125 @@ namespace SDRSharp.WAVPlayer
             {
                 buffer.Dispose();
             }
+        }
+
+        #endregion
+
+        #region Picture of the file
+
+        /// <summary>
+        /// Calculates the picture of the open file again in the background, at the FFT resolution;
+        /// ImageCalculate is true meanwhile. There is none before the host's control is joined,
+        /// nor for a file shorter than one block.
+        /// </summary>
+        private void CalculateImage()
+        {
+            StopImage();
+            _imageRowsDone = 0;
+            _imageLevels = null;
+
+            if (_image == null || _fileReader == null || _fileReader.Length < _fftResolution)
+            {
+                return;
+            }
+
+            _imageLevels = new float[ImageRows * ImageColumns];
+            _imageStop = false;
+            _imageCalculate = true;
+            _imageThread = new Thread(ImageWorker);
+            _imageThread.Name = "WAV Player image";
+            _imageThread.IsBackground = true;
+            _imageThread.Start(_fileReader);
+        }
+
+        private void StopImage()
+        {
+            if (_imageThread != null)
+            {
+                _imageStop = true;
+                _imageThread.Join();
+                _imageThread = null;
+            }
+        }
+
+        /// <summary>
+        /// Each row is the power spectrum (dB) of one block read with CustomRead, which leaves
+        /// playback where it is; a column keeps the highest level of the bins it covers.
+        /// </summary>
+        private void ImageWorker(object state)
+        {
+            FileReader reader = (FileReader)state;
+            int length = _fftResolution;
+            float[] window = FilterBuilder.MakeWindow(WindowType.BlackmanHarris4, length);
+
+            UnsafeBuffer buffer = UnsafeBuffer.Create(length, sizeof(Complex));
+            UnsafeBuffer power = UnsafeBuffer.Create(length, sizeof(float));
+            Complex* iqPtr = (Complex*)buffer;
+            float* powerPtr = (float*)power;
+
+            try
+            {
+                fixed (float* windowPtr = window, levelsPtr = _imageLevels)
+                {
+                    for (int row = 0; row < ImageRows && !_imageStop; row++)
+                    {
+                        reader.CustomRead(iqPtr, length, row * reader.Length / ImageRows, false);
+                        Fourier.ApplyFFTWindow(iqPtr, windowPtr, length);
+                        Fourier.ForwardTransform(iqPtr, length, true);
+                        Fourier.SpectrumPower(iqPtr, powerPtr, length, 0);
+                        Fourier.SmoothCopy(powerPtr, levelsPtr + row * ImageColumns, length, ImageColumns, 1, 0);
+                        _imageRowsDone = row + 1;
+                    }
+                }
+            }
+            finally
+            {
+                buffer.Dispose();
+                power.Dispose();
+                _imageCalculate = false;
+            }
+        }
+
+        /// <summary>
+        /// The levels (dB) of the picture, row after row, and how many rows are calculated.
+        /// </summary>
+        internal float[] ImageLevels
+        {
+            get
+            {
+                return _imageLevels;
+            }
+        }
+
+        internal int ImageRowsDone
+        {
+            get
+            {
+                return _imageRowsDone;
+            }
+        }
+
+        internal FileReader Reader
+        {
+            get
+            {
+                return _fileReader;
+            }
+        }
+
+        #endregion
+
+        #region IControlAwareObject
+
+        /// <summary>
+        /// The host's control: the picture docks beside its spectrum, on the side Position names.
+        /// </summary>
+        public void SetControl(object control)
+        {
+            _control = (ISharpControl)control;
+            _image = new FileImage(this, _control);
+            _control.RegisterFrontControl(_image, (PluginPosition)_waterfallPosition);
+            CalculateImage();
         }
 
         #endregion
@@ -306,7 +445,7 @@ namespace SDRSharp.WAVPlayer
         }
 
         /// <summary>
-        /// Where the player's panel goes: 2 left, 3 right.
+        /// Where the picture of the file goes, as a PluginPosition: 2 left, 3 right.
         /// </summary>
         public int WaterfallPosition
         {
@@ -318,6 +457,11 @@ namespace SDRSharp.WAVPlayer
             {
                 _waterfallPosition = value;
                 Utils.SaveSetting("wavPlayerPosition", value);
+
+                if (_image != null)
+                {
+                    _control.RegisterFrontControl(_image, (PluginPosition)value);
+                }
             }
         }
 
@@ -381,19 +525,25 @@ namespace SDRSharp.WAVPlayer
             }
             set
             {
+                bool changed = _fftResolution != value;
                 _fftResolution = value;
                 Utils.SaveSetting("wavPlayerFFTResolution", value);
+
+                if (changed)
+                {
+                    CalculateImage();
+                }
             }
         }
 
         /// <summary>
-        /// True while a picture of the file is being calculated. This player calculates none.
+        /// True while the picture of the file is being calculated.
         /// </summary>
         public bool ImageCalculate
         {
             get
             {
-                return false;
+                return _imageCalculate;
             }
         }
 
