@@ -287,12 +287,10 @@ namespace Norvetec.SdrSharp
 
         private void ApplyNorvetecWindowAndBorders()
         {
-            // The host's window is the first top-level open form: a form held in a panel, such as
-            // a source's settings, can be opened before it.
-            Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.TopLevel);
-            if (f == null) return;
-            // Renames the host's window on every UI tick unless its title already carries this
-            // prefix.
+            if (Application.OpenForms.Count == 0) return;
+            Form f = Application.OpenForms[0];
+            // Renames the host's first open form on every UI tick unless its title already carries
+            // this prefix.
             if (!f.Text.StartsWith("NORVETEC SDR", StringComparison.Ordinal)) f.Text = "NORVETEC SDR v1777 — RTL-SDR";
 
             try

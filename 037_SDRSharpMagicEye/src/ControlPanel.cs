@@ -46,9 +46,7 @@ namespace SDRSharp.MagicEye
         /// </summary>
         int strengthOld = 0;
         private Point eyeCenter;
-        private void controlInterface_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-        }
+        public PropertyChangedEventHandler controlInterface_PropertyChanged { get; private set; }
 
         private ComboBox MagicEyeTypecomboBox1;
         private TrackBar MagicEyeSizetrackBar1;
