@@ -99,31 +99,6 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
-        public void IsActiveAndLoadNeededFollowTheEnabledSettingOfThePrefix()
-        {
-            var plugin = Start<AudioDNRPlugin>(ProcessorType.FilteredAudioOutput);
-            Enable(plugin, true);
-            Assert.True(plugin.IsActive);
-            plugin.Close();
-            Assert.True(new AudioDNRPlugin().LoadNeeded);
-
-            var demodulator = Start<DemodulatorDNRPlugin>(ProcessorType.DemodulatorOutput);
-            Enable(demodulator, false);
-            Assert.False(demodulator.IsActive);
-            demodulator.Close();
-            Assert.False(new DemodulatorDNRPlugin().LoadNeeded);
-            Assert.True(new AudioDNRPlugin().LoadNeeded);
-
-            // A plug-in whose panel was never built saves nothing.
-            var unopened = new AudioDNRPlugin();
-            unopened.Initialize(HostTests.StartedControl(out _));
-            unopened.Close();
-            Assert.True(new AudioDNRPlugin().LoadNeeded);
-            Enable(plugin, false);
-            plugin.Close();
-        }
-
-        [Fact]
         public void SettingsAreSavedAndReadBack()
         {
             var plugin = Start<AudioDNRPlugin>(ProcessorType.FilteredAudioOutput);

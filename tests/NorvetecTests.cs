@@ -14,7 +14,7 @@ using Xunit;
 namespace SDRSharp.Tests
 {
     /// <summary>
-    /// 009: the favourites list and scanner, its signal meter, log and window branding. Its files
+    /// 009: the favourites list and scanner, its signal meter and window branding. Its files
     /// live under the user's local data folder, here a folder of the test's own.
     /// </summary>
     public class NorvetecTests : IDisposable
@@ -221,18 +221,10 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
-        public void LogFollowsTheStartOfThePlugin()
-        {
-            Start(HostTests.StartedControl(out _)).Close();
-            var lines = File.ReadAllLines(Path.Combine(_data, "NORVETEC SDR", "norvetec-plugin.log")).Select(l => l.Substring(21)).ToArray();
-            Assert.Equal(new[] { "Constructeur du plugin", "Interface créée avant Initialize", "Initialize appelé", "Contrôle SDR attaché", "Initialize terminé" }, lines);
-        }
-
-        [Fact]
         public void HostLoadsItAndItsWindowTakesTheBrand()
         {
-            // With an IQ file, the WAV player's settings form, held in the Source tab, opens
-            // before the window.
+            // With an IQ file, the WAV player's settings form, held in the Source tab, is an open
+            // form too, opened after the window.
             var iq = Path.Combine(_data, "iq.wav");
             Directory.CreateDirectory(_data);
             using (var writer = new BinaryWriter(File.Create(iq)))

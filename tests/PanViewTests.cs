@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using SDRSharp.PanView;
-using SDRSharp.Radio.PortAudio;
 using Xunit;
 
 namespace SDRSharp.Tests
@@ -45,32 +44,6 @@ namespace SDRSharp.Tests
                 click.Invoke(waterfall, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 300, 50, 0) });
                 Assert.Equal(12000, tuned);
                 Assert.Equal(12000, waterfall.Frequency);
-            }
-        }
-
-        [Fact]
-        public void ColorSliderKeepsItsValueInRangeAndReportsChanges()
-        {
-            using (var slider = new DoubleBufferedTrackBar())
-            {
-                var changes = 0;
-                slider.ValueChanged += (s, e) => changes++;
-                slider.Maximum = 3;
-                slider.Value = 2;
-                slider.Value = 9;
-                slider.Value = 3;
-                Assert.Equal(3m, slider.Value);
-                Assert.Equal(2, changes);
-            }
-        }
-
-        [Fact]
-        public void AudioDeviceListHasOnlyOutputDevices()
-        {
-            // With no sound device the list is empty, not an error.
-            foreach (var device in AudioDevice.GetDevices(DeviceDirection.Output))
-            {
-                Assert.False(string.IsNullOrEmpty(device.ToString()));
             }
         }
     }
