@@ -129,7 +129,7 @@ namespace SDRSharp.Tests
             _rigs.Send("FREQ 1 21074000");
             control.Frequency = 7060000;
             Assert.True(_rigs.WaitFor(2, 7060000, SsbL));
-            Assert.Equal(21074000, _rigs.Frequency(1));
+            Assert.True(_rigs.WaitFor(1, 21074000, SsbU));
             Assert.Equal(7060000, control.Frequency);
             Assert.Equal(2, Utils.GetIntSetting("OmniRigSync.Rig", 0));
 
