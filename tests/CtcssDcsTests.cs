@@ -23,6 +23,8 @@ namespace SDRSharp.Tests
 
         // D023 as sent, first bit first: the code 023, the marker bits and the Golay check bits.
         private const int D023Word = 0x763813;
+        // D754 as sent; turned round, the same word is also D076's and D203's, codes of no standard list.
+        private const int D754Word = 0x20F9EC;
 
         [Fact]
         public void CtcssShowsTheToneUnderSpeech()
@@ -140,6 +142,20 @@ namespace SDRSharp.Tests
             // A retune clears it.
             control.Frequency += 25000;
             Assert.Equal("---", Text(plugin.Gui, "codeLabel"));
+        }
+
+        [Fact]
+        public void DcsNamesTheStandardCodeAmongItsRotations()
+        {
+            var control = Started(out var source);
+            var plugin = new DCSDecoderPlugin();
+            plugin.Initialize(control);
+            control.StartRadio();
+
+            Push(source, Dcs(D754Word, 1.5, 0.15));
+            Pump();
+
+            Assert.Equal("D754N", Text(plugin.Gui, "codeLabel"));
         }
 
         [Fact]

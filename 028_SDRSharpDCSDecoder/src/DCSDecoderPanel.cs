@@ -18,6 +18,12 @@ namespace SDRSharp.DCSDecoder
         private const int BitPerWord = 23;
         // Generator of the (23,12) Golay code that protects a DCS word.
         private const int GolayPolynomial = 0xC75;
+        // The 104 standard DCS codes, in octal.
+        private const string StandardCodes =
+            "023 025 026 031 032 036 043 047 051 053 054 065 071 072 073 074 114 115 116 122 125 131 132 134 143 145 " +
+            "152 155 156 162 165 172 174 205 212 223 225 226 243 244 245 246 251 252 255 261 263 265 266 271 274 306 " +
+            "311 315 325 331 332 343 346 351 356 364 365 371 411 412 413 423 431 432 445 446 452 454 455 462 464 465 " +
+            "466 503 506 516 523 526 532 546 565 606 612 624 627 631 632 654 662 664 703 712 723 731 732 734 743 754";
 
         private readonly AudioProcessor _audioProcessor;
         private readonly ISharpControl _control;
@@ -128,8 +134,9 @@ namespace SDRSharp.DCSDecoder
         /// <summary>
         /// The word is sent again and again from no fixed start, so each of its 23 rotations is
         /// tried, first as sent (N) then inverted (I). A DCS word, first bit first, is the code's
-        /// nine bits, the marker bits 0 0 1 and the eleven Golay check bits. Null when no rotation
-        /// is a DCS word.
+        /// nine bits, the marker bits 0 0 1 and the eleven Golay check bits. Several rotations can
+        /// be DCS words: the one that is a standard code is named, else the lowest. Null when no
+        /// rotation is a DCS word.
         /// </summary>
         private static string CodeName(byte[] bits)
         {
@@ -147,7 +154,7 @@ namespace SDRSharp.DCSDecoder
                         }
                     }
                     var data = word & 0xFFF;
-                    if ((data & 0xE00) == 0x800 && (word >> 12) == GolayCheckBits(data) && (lowest < 0 || (data & 0x1FF) < lowest))
+                    if ((data & 0xE00) == 0x800 && (word >> 12) == GolayCheckBits(data) && (lowest < 0 || IsStandard(data & 0x1FF) || (data & 0x1FF) < lowest && !IsStandard(lowest)))
                     {
                         lowest = data & 0x1FF;
                     }
@@ -158,6 +165,11 @@ namespace SDRSharp.DCSDecoder
                 }
             }
             return null;
+        }
+
+        private static bool IsStandard(int code)
+        {
+            return StandardCodes.Contains(Convert.ToString(code, 8).PadLeft(3, '0'));
         }
 
         private static int GolayCheckBits(int data)
