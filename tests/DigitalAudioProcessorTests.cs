@@ -109,6 +109,24 @@ namespace SDRSharp.Tests
             Assert.True(Math.Abs(PeakX(spectrum) - toneX) > 5);
         }
 
+        [Fact]
+        public void CutoffTypedWhileTheSpectrumPaintsIsKept()
+        {
+            var plugin = Start();
+            Set(plugin, true, 300, 3000, false);
+            var hi = Find<NumericUpDown>(plugin, "hiNumericUpDown");
+            var spectrum = Find<PictureBox>(plugin, "spectrumPictureBox");
+            var typed = hi.Controls.OfType<TextBox>().Single();
+            typed.Text = "";
+            // Typed key by key, the view painted between keys as its timer does while the radio plays.
+            foreach (var key in "2500")
+            {
+                typed.AppendText(key.ToString());
+                PeakX(spectrum);
+            }
+            Assert.Equal(2500, hi.Value);
+        }
+
         /// <summary>
         /// The column where the drawn spectrum line comes highest.
         /// </summary>

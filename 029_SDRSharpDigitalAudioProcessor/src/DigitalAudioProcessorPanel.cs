@@ -195,7 +195,7 @@ namespace SDRSharp.DigitalAudioProcessor
             }
             e.Graphics.DrawLines(Pens.Lime, points);
             var nyquist = _audioProcessor.SampleRate > 0 ? _audioProcessor.SampleRate / 2 : 24000;
-            foreach (var cutoff in new[] { lowNumericUpDown.Value, hiNumericUpDown.Value })
+            foreach (var cutoff in new[] { _audioProcessor.Low, _audioProcessor.Hi })
             {
                 var x = (float)((double)cutoff / nyquist * width);
                 e.Graphics.DrawLine(filterEnableCheckBox.Checked ? Pens.Yellow : Pens.Gray, x, 0, x, height);
