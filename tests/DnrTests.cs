@@ -57,6 +57,18 @@ namespace SDRSharp.Tests
             Assert.True(NoiseLevel(after) < NoiseLevel(before) / 10);
         }
 
+        [Fact]
+        public void AudioDnrHearsASignalThatFollowsSilence()
+        {
+            var plugin = Start<AudioDNRPlugin>(ProcessorType.FilteredAudioOutput);
+            Enable(plugin, true);
+            var signal = AudioPath.Add(Signal.Tone(1000, AudioPath.Rate, 2 * AudioPath.Rate, 0.3), AudioPath.Noise(2 * AudioPath.Rate, 0.3));
+            var output = AudioPath.Play(_source, _output, new float[AudioPath.Rate].Concat(signal).ToArray());
+
+            Assert.DoesNotContain(output, float.IsNaN);
+            Assert.InRange(AudioPath.Level(output, 1000), 0.05, 1);
+        }
+
         [Theory]
         [InlineData(0)]
         [InlineData(1)]

@@ -90,12 +90,13 @@ namespace SDRSharp.DNR
             for (var k = 0; k <= half; k++)
             {
                 // The noise is the median of the neighbouring bins, which a tone or a harmonic
-                // does not lift, held at its minimum and let rise slowly.
+                // does not lift, held at its minimum and let rise slowly; a floor of 0 (silence)
+                // cannot rise by a factor, so it takes the median again.
                 var first = Math.Max(0, Math.Min(half + 1 - _window.Length, k - NoiseBins));
                 Array.Copy(_power, first, _window, 0, _window.Length);
                 Array.Sort(_window);
                 var local = _window[_window.Length / 2];
-                _noise[k] = _first ? local : Math.Min(local, _noise[k] * rise);
+                _noise[k] = _first || _noise[k] == 0 ? local : Math.Min(local, _noise[k] * rise);
                 // Frequency smoothing averages the power over neighbouring bins before the SNR is
                 // taken, so single noise bins no longer stand out.
                 var sum = 0f;
@@ -106,8 +107,9 @@ namespace SDRSharp.DNR
                     sum += _power[j];
                 }
                 var snr = sum / (to - from + 1) / (NoiseOverestimate * _noise[k] + 1e-20f);
+                // s / (s + 1), written so that an s overflowed to infinity gives 1, not NaN.
                 var s = (float)Math.Pow(snr, slope);
-                _gain[k] = k > topBin ? floor : Math.Max(floor, s / (s + 1));
+                _gain[k] = k > topBin ? floor : Math.Max(floor, 1 / (1 + 1 / s));
             }
             var b = Math.Max(0, Math.Min(100, TimeSmoothing)) / 100 * 0.9f;
             for (var k = 0; k <= half; k++)
