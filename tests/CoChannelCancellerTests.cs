@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using SDRSharp.CoChannelCanceller;
 using SDRSharp.Common;
@@ -27,6 +28,23 @@ namespace SDRSharp.Tests
             {
                 Samples.Add(buffer[i]);
             }
+        }
+    }
+
+    /// <summary>
+    /// Tells when a block reaches its stage.
+    /// </summary>
+    internal unsafe class BlockStartHook : IIQProcessor
+    {
+        public readonly ManualResetEventSlim Started = new ManualResetEventSlim();
+
+        public double SampleRate { get; set; }
+
+        public bool Enabled { get; set; } = true;
+
+        public void Process(Complex* buffer, int length)
+        {
+            Started.Set();
         }
     }
 
@@ -142,6 +160,30 @@ namespace SDRSharp.Tests
             Find<RadSpinEditor>(gui, "offsetRadSpinEditor").Value = 3000;
             Push(source, AmWithCarrier(4800, 24000, 0));
             Assert.Equal(input.Samples, output.Samples);
+        }
+
+        [Fact]
+        public void OffsetChangedWhileABlockRunsTakesHoldOnTheNext()
+        {
+            var blockStarted = new BlockStartHook();
+            var control = Am(out var source, out var gui, out _, blockStarted);
+            var audio = new RecordingHook();
+            control.RegisterStreamHook(audio, ProcessorType.DemodulatorOutput);
+            var offset = Find<RadSpinEditor>(gui, "offsetRadSpinEditor");
+            offset.Value = 3000;
+            Find<RadCheckBox>(gui, "enableCheckBox").Checked = true;
+            control.StartRadio();
+
+            // The offset is moved onto the carrier while a long block is in the canceller.
+            var playing = new Thread(() => source.Push(AmWithCarrier(0, 96000)));
+            playing.Start();
+            blockStarted.Started.Wait();
+            Thread.Sleep(5);
+            offset.Value = 500;
+            playing.Join();
+            Push(source, AmWithCarrier(96000, 96000));
+
+            Assert.True(Signal.Amplitude(Beat(audio, 96000 + 48000), 500, Rate) < 0.03);
         }
 
         [Fact]

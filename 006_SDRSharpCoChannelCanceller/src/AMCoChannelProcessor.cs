@@ -61,8 +61,11 @@ namespace SDRSharp.CoChannelCanceller
         {
             #region Rebuild DSP chains
 
-            if (_rebuildNeeded)
+            // Cleared as it is read, so a change made while this block runs rebuilds the next one.
+            var rebuilt = _rebuildNeeded;
+            if (rebuilt)
             {
+                _rebuildNeeded = false;
                 // Converts Hz to radians per sample, so every PLL quantity below is a per-sample
                 // phase step.
                 var scale = 2.0 * Math.PI / _sampleRate;
@@ -165,7 +168,7 @@ namespace SDRSharp.CoChannelCanceller
 
             // Output is left untouched while unlocked or on the block that followed a rebuild,
             // because the loop has only just been reset.
-            if (_isLocked && !_rebuildNeeded)
+            if (_isLocked && !rebuilt)
             {
                 // Anti-fading works only when the interferer and the wanted carrier share the same
                 // frequency, since it mirrors bins around DC.
@@ -180,8 +183,6 @@ namespace SDRSharp.CoChannelCanceller
                 }
                 _translator.Process(buffer, length);
             }
-            // Cleared last, so the rebuilt block itself never reaches the canceller.
-            _rebuildNeeded = false;
         }
         #endregion
 

@@ -59,8 +59,11 @@ namespace SDRSharp.CoChannelCanceller
 
             #region Rebuild DSP chains
 
-            if (_rebuildNeeded)
+            // Cleared as it is read, so a change made while this block runs rebuilds the next one.
+            var rebuilt = _rebuildNeeded;
+            if (rebuilt)
             {
+                _rebuildNeeded = false;
                 _freq     = -_coChannelOffset * scale;
                 // Unlike AM, the clamp spans the whole channel bandwidth, because an FM carrier
                 // deviates across the channel.
@@ -140,7 +143,7 @@ namespace SDRSharp.CoChannelCanceller
             // Check the PLL state
             _isLocked = phaseError > 0.0 && phaseError < PllLockThreshold * length;
 
-            if (_isLocked && !_rebuildNeeded)
+            if (_isLocked && !rebuilt)
             {
                 for (var i = 0; i < length; i++)
                 {
@@ -154,8 +157,6 @@ namespace SDRSharp.CoChannelCanceller
                 // Move cochannel to NCO's offset
                 _translator.Process(buffer, length);
             }
-            // Cleared last, so the first block after a rebuild passes through unprocessed.
-            _rebuildNeeded = false;
         }
         #endregion
 
