@@ -889,7 +889,7 @@ namespace SDRSharp.DSD
 
         private void linkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start("notepad.exe", Application.StartupPath + "\\digital_frequencies.xml");
+            Process.Start("notepad.exe", Path.Combine(Application.StartupPath, "digital_frequencies.xml"));
         }
 
         #endregion

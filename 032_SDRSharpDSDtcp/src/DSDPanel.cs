@@ -531,7 +531,7 @@ namespace SDRSharp.DSDtcp
 
         private void LinkLabel1_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            Process.Start("notepad.exe", Application.StartupPath + "\\digital_frequencies_tcp.xml");
+            Process.Start("notepad.exe", Path.Combine(Application.StartupPath, "digital_frequencies_tcp.xml"));
         }
 
         private void DSDPanel_Load(object sender, EventArgs e)
