@@ -25,6 +25,9 @@ namespace SDRSharp.WAVPlayer
         private readonly ISharpControl _control;
         private readonly Bitmap _bitmap = new Bitmap(WAVFileIO.ImageColumns, WAVFileIO.ImageRows, PixelFormat.Format32bppArgb);
         private readonly Timer _refreshTimer = new Timer();
+        private float[] _paintedLevels;
+        private int _paintedRows;
+        private float _paintedShift;
 
         public FileImage(WAVFileIO owner, ISharpControl control)
         {
@@ -68,20 +71,29 @@ namespace SDRSharp.WAVPlayer
 
             int rowsDone = _owner.ImageRowsDone;
             float shift = _owner.Contrast + LevelRange;
-            BitmapData data = _bitmap.LockBits(new Rectangle(0, 0, _bitmap.Width, _bitmap.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 
-            for (int y = 0; y < WAVFileIO.ImageRows; y++)
+            // The picture is coloured again only when its levels, rows or contrast have changed;
+            // between, only the marks move.
+            if (levels != _paintedLevels || rowsDone != _paintedRows || shift != _paintedShift)
             {
-                int* pixels = (int*)(data.Scan0 + y * data.Stride);
+                BitmapData data = _bitmap.LockBits(new Rectangle(0, 0, _bitmap.Width, _bitmap.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
 
-                for (int x = 0; x < WAVFileIO.ImageColumns; x++)
+                for (int y = 0; y < WAVFileIO.ImageRows; y++)
                 {
-                    float v = y < rowsDone ? (levels[y * WAVFileIO.ImageColumns + x] + shift) / LevelRange : 0f;
-                    pixels[x] = Colour(Math.Max(0f, Math.Min(1f, v)));
-                }
-            }
+                    int* pixels = (int*)(data.Scan0 + y * data.Stride);
 
-            _bitmap.UnlockBits(data);
+                    for (int x = 0; x < WAVFileIO.ImageColumns; x++)
+                    {
+                        float v = y < rowsDone ? (levels[y * WAVFileIO.ImageColumns + x] + shift) / LevelRange : 0f;
+                        pixels[x] = Colour(Math.Max(0f, Math.Min(1f, v)));
+                    }
+                }
+
+                _bitmap.UnlockBits(data);
+                _paintedLevels = levels;
+                _paintedRows = rowsDone;
+                _paintedShift = shift;
+            }
 
             e.Graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
             e.Graphics.PixelOffsetMode = PixelOffsetMode.Half;

@@ -21,6 +21,7 @@ namespace SDRSharp.Host
         private readonly Complex[] _fft = new Complex[FftSize];
         private readonly double[] _sum = new double[FftSize];
         private readonly float[] _power = new float[FftSize];
+        private readonly float[] _sorted = new float[FftSize];
 
         private double _rate;
         private FrequencyTranslator _translator;
@@ -231,11 +232,15 @@ namespace SDRSharp.Host
                         _sum[i] += fft[i].Real * (double)fft[i].Real + fft[i].Imag * (double)fft[i].Imag;
                     }
                 }
-            }
-            // In dB, 0 dB for a full-scale tone, as Fourier.SpectrumPower gives it.
-            for (var i = 0; i < FftSize; i++)
-            {
-                _power[i] = (float)(10.0 * Math.Log10(_sum[i] / ((double)parts * FftSize * FftSize) + 1e-30));
+                // The parts' mean power, as the magnitude of one spectrum, in dB.
+                for (var i = 0; i < FftSize; i++)
+                {
+                    fft[i] = new Complex((float)Math.Sqrt(_sum[i] / parts), 0);
+                }
+                fixed (float* power = _power)
+                {
+                    Fourier.SpectrumPower(fft, power, FftSize, 0);
+                }
             }
             Snr = ChannelLevel(rate);
             _sinceSpectrum += length / rate;
@@ -275,9 +280,9 @@ namespace SDRSharp.Host
             {
                 peak = Math.Max(peak, _power[i]);
             }
-            var sorted = (float[])_power.Clone();
-            Array.Sort(sorted);
-            return peak - sorted[sorted.Length / 2];
+            Array.Copy(_power, _sorted, FftSize);
+            Array.Sort(_sorted);
+            return peak - _sorted[FftSize / 2];
         }
 
         /// <summary>
