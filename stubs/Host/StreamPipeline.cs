@@ -14,11 +14,13 @@ namespace SDRSharp.Host
         public const int FftSize = 2048;
         private const double WfmRate = 250000;
         private const double SpectrumInterval = 0.05;
+        private const int SpectrumSpan = 2 * FftSize;
 
         private readonly SharpControl _control;
         private readonly List<KeyValuePair<object, ProcessorType>> _hooks = new List<KeyValuePair<object, ProcessorType>>();
         private readonly float[] _fftWindow = FilterBuilder.MakeWindow(WindowType.BlackmanHarris4, FftSize);
         private readonly Complex[] _fft = new Complex[FftSize];
+        private readonly Complex[] _latest = new Complex[SpectrumSpan];
         private readonly double[] _sum = new double[FftSize];
         private readonly float[] _power = new float[FftSize];
         private readonly float[] _sorted = new float[FftSize];
@@ -207,24 +209,51 @@ namespace SDRSharp.Host
         }
 
         /// <summary>
-        /// The IQ power spectrum of each block (its FFT-size parts, each half over the last,
-        /// averaged), which gives the tuned channel's level, and for the analyzer a few times a
-        /// second.
+        /// The IQ power spectrum of each block, which gives the tuned channel's level, and for the
+        /// analyzer a few times a second. A block shorter than SpectrumSpan is topped up with the
+        /// samples before it.
         /// </summary>
         private void Spectrum(Complex* data, int length, double rate)
         {
-            var parts = Math.Max(1, (length - FftSize) / (FftSize / 2) + 1);
+            _sinceSpectrum += length / rate;
+            var kept = Math.Min(length, SpectrumSpan);
+            Array.Copy(_latest, kept, _latest, 0, SpectrumSpan - kept);
+            fixed (Complex* latest = _latest)
+            {
+                Utils.Memcpy(latest + SpectrumSpan - kept, data + length - kept, kept * sizeof(Complex));
+                AveragePower(length < SpectrumSpan ? latest : data, Math.Max(length, SpectrumSpan));
+            }
+            Snr = ChannelLevel(rate);
+            var analyzer = _control.Analyzer;
+            if (_sinceSpectrum < SpectrumInterval || analyzer == null || !analyzer.IsHandleCreated)
+            {
+                return;
+            }
+            _sinceSpectrum = 0;
+            var spectrum = (float[])_power.Clone();
+            analyzer.BeginInvoke(new Action(() =>
+            {
+                fixed (float* p = spectrum)
+                {
+                    analyzer.Render(p, spectrum.Length);
+                }
+            }));
+        }
+
+        /// <summary>
+        /// The power spectrum (dB) of the samples' FFT-size parts, each half over the last,
+        /// averaged.
+        /// </summary>
+        private void AveragePower(Complex* data, int length)
+        {
+            var parts = (length - FftSize) / (FftSize / 2) + 1;
             Array.Clear(_sum, 0, FftSize);
             fixed (Complex* fft = _fft)
             fixed (float* window = _fftWindow)
             {
                 for (var part = 0; part < parts; part++)
                 {
-                    for (var i = 0; i < FftSize; i++)
-                    {
-                        var n = part * FftSize / 2 + i;
-                        fft[i] = n < length ? data[n] : Complex.Zero;
-                    }
+                    Utils.Memcpy(fft, data + part * FftSize / 2, FftSize * sizeof(Complex));
                     Fourier.ApplyFFTWindow(fft, window, FftSize);
                     Fourier.ForwardTransform(fft, FftSize, true);
                     for (var i = 0; i < FftSize; i++)
@@ -242,22 +271,6 @@ namespace SDRSharp.Host
                     Fourier.SpectrumPower(fft, power, FftSize, 0);
                 }
             }
-            Snr = ChannelLevel(rate);
-            _sinceSpectrum += length / rate;
-            var analyzer = _control.Analyzer;
-            if (_sinceSpectrum < SpectrumInterval || analyzer == null || !analyzer.IsHandleCreated)
-            {
-                return;
-            }
-            _sinceSpectrum = 0;
-            var spectrum = (float[])_power.Clone();
-            analyzer.BeginInvoke(new Action(() =>
-            {
-                fixed (float* p = spectrum)
-                {
-                    analyzer.Render(p, spectrum.Length);
-                }
-            }));
         }
 
         /// <summary>
