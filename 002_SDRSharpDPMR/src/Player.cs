@@ -79,6 +79,7 @@ namespace SDRSharp.DPMR
         private bool _playerEnabled;
         private Thread _playerThread;
         private bool _needAudioConfigure;
+        private bool _disposed;
 
         public float Gain { get; set; }
 
@@ -287,6 +288,13 @@ namespace SDRSharp.DPMR
 
         public void Dispose()
         {
+            if (_disposed)
+            {
+                return;
+            }
+            _disposed = true;
+            GC.SuppressFinalize(this);
+
             // Frees the native instance and all unmanaged buffers.
             Delete(_mdmInstance);
             _iqStream.Dispose();
