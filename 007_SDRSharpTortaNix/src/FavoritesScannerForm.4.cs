@@ -298,7 +298,16 @@ namespace SDRSharp.TortaNix
                     entries.Add(new ScanEntry { Category = category, Name = name, Hz = hz, Mode = mode, Bandwidth = bw, StepSize = step, FilterOrder = filterOrder, FilterTypeName = A(n, "FilterType"), HasSquelchPreset = hasSquelchPreset, SquelchEnabled = squelchEnabled, SquelchThreshold = squelchThreshold, Custom = true });
                 }
             }
-            catch { }
+            catch
+            {
+                // Keep a copy of the file that could not be read, since the next save rewrites it.
+                try
+                {
+                    string path = CustomFavoritesPath();
+                    if (File.Exists(path)) File.Copy(path, path + ".bak", true);
+                }
+                catch { }
+            }
         }
         private void SaveCustomFavorites()
         {
