@@ -750,6 +750,7 @@ namespace SDRSharp.TortaNix
             index = -1;
             advanceCounter = 0;
             priorityCursor = -1;
+            resumeIndex = -1;
             ignoredThisScan.Clear();
             state.Text = "SCAN";
             state.ForeColor = Cyan;
@@ -776,6 +777,8 @@ namespace SDRSharp.TortaNix
             ScanEntry e = it.Tag as ScanEntry;
             return e != null && checkedKeys.Contains(e.Key) && !IsIgnored(e);
         }
+        private int resumeIndex = -1;
+
         private void Advance()
         {
             // Advance also restarts scanning, which is how the panel's Next and Resume commands
@@ -796,11 +799,18 @@ namespace SDRSharp.TortaNix
                     ScanEntry e = list.Items[priorityCursor].Tag as ScanEntry;
                     if (e != null && e.Priority && CanScanItem(priorityCursor))
                     {
+                        resumeIndex = index;
                         index = priorityCursor;
                         Tune(e);
                         return;
                     }
                 }
+            }
+
+            if (resumeIndex >= 0)
+            {
+                index = resumeIndex;
+                resumeIndex = -1;
             }
 
             // Each item is tried at most once per call. If nothing can be scanned, the scan stops
