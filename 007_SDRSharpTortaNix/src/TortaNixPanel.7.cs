@@ -443,6 +443,13 @@ namespace SDRSharp.TortaNix
                 int overlayW = Math.Max(190, group.Width);
                 int overlayH = Math.Max(38, group.Height);
 
+                if (_modeOverlay != null && !_modeOverlay.IsDisposed)
+                {
+                    _mainForm.Controls.Remove(_modeOverlay);
+                    _modeOverlay.Dispose();
+                }
+                _modeLinks.Clear();
+
                 _modeOverlay = new FlickerFreePanel();
                 _modeOverlay.Name = "NorvetecModeButtons";
                 _modeOverlay.BackColor = AppBackground;
