@@ -517,8 +517,18 @@ namespace SDRSharp.TortaNix
                 _mainForm.PerformLayout();
                 _dashboardHost.BringToFront();
             }
-            catch
+            catch (Exception ex)
             {
+                System.Diagnostics.Debug.WriteLine(ex);
+                try
+                {
+                    if (_mainForm != null && _dashboardHost != null && _mainForm.Controls.Contains(_dashboardHost))
+                    {
+                        _mainForm.Controls.Remove(_dashboardHost);
+                    }
+                    _dashboardHost = null;
+                }
+                catch { }
                 try
                 {
                     if (_mainForm != null)
