@@ -56,10 +56,11 @@ namespace SDRSharp.DAP
         unsafe public void Process(float* buffer, int length)
         {
             // The stopwatch is created only once debug timing is first turned on.
-            if (_timer == null && DebugTime)
+            bool debugTime = DebugTime;
+            if (_timer == null && debugTime)
                 _timer = new Stopwatch();
 
-            if (DebugTime) _timer.Start();
+            if (debugTime) _timer.Start();
 
             // Rebuilds only after a sample-rate change. The inverter's low cutoff depends only on
             // the rate, so it is set here and not per buffer.
@@ -84,7 +85,7 @@ namespace SDRSharp.DAP
             Max = _filter.Max;
             Min = _filter.Min;
 
-            if (DebugTime)
+            if (debugTime)
             {
                 _timer.Stop();
                 Time = _timer.ElapsedMilliseconds;
