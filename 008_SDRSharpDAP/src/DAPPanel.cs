@@ -46,6 +46,7 @@ namespace SDRSharp.DAP
             inverterTrackBar_Scroll(null, null);
             _debugTime = Utils.GetBooleanSetting("DebugVfoProcessTime");
             _audioProcessor.DebugTime = _debugTime;
+            FrequencyChanged();
             // Controls start disabled; a later StartRadio enables them once playback and detector
             // allow it.
             EnableControls(false);
