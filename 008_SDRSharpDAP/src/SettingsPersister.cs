@@ -46,7 +46,7 @@ namespace SDRSharp.DAP
 			if (File.Exists(filenameWithPath))
 			{
 				// ReadWrite sharing lets the file be read while it is open elsewhere.
-				using (FileStream stream = new FileStream(filenameWithPath, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+				using (FileStream stream = new FileStream(filenameWithPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
 				{
 					var serializer = new XmlSerializer(typeof(T));
 					// DTDs are skipped and no external resources are resolved while reading.

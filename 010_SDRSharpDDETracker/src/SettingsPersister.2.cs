@@ -35,7 +35,7 @@ namespace SDRSharp.DDETracker
 			var path = Path.Combine(_settingsFolder,fileName);
 			if(!File.Exists(path)) return default(T);
 			T result;
-			using (var stream = new FileStream(path,FileMode.Open,FileAccess.ReadWrite,FileShare.ReadWrite))
+			using (var stream = new FileStream(path,FileMode.Open,FileAccess.Read,FileShare.ReadWrite))
 			{
 				var serialiser = new XmlSerializer(typeof(T));
 				result = (T) serialiser.Deserialize(stream);

@@ -42,7 +42,7 @@ namespace SDRSharp.DDETracker
 
             T retVal;
             // FileShare.ReadWrite lets the file open even while another handle holds it.
-            using (var stream = new FileStream(settingsFile, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (var stream = new FileStream(settingsFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 var objSer = new XmlSerializer(typeof(T));
                 retVal = (T)objSer.Deserialize(stream);

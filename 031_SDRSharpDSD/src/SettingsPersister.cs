@@ -56,7 +56,7 @@ namespace SDRSharp.DSD
                 return default(T);
             }
 
-            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (var fs = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 var serializer = new XmlSerializer(typeof(T));
 

@@ -56,7 +56,7 @@ namespace SDRSharp.ModePresets
             {
                 // ReadWrite sharing lets the file be opened while another handle has it; a
                 // malformed file throws from Deserialize rather than returning default.
-                using (var tin = new FileStream(filename, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (var tin = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var serializer = new XmlSerializer(typeof(T));
                     retVal = (T)serializer.Deserialize(tin);
