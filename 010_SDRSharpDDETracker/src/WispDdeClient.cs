@@ -136,25 +136,24 @@ namespace SDRSharp.DDETracker
                     switch (command.Substring(0, 2).ToUpper())
                     {
                         case "SN":
+                            if (name.Length == 0) commandCounter++;
                             name = command.Remove(0, 2);
-                            commandCounter++;
                             break;
                         case "AZ":
+                            if (azimuth.Length == 0) commandCounter++;
                             azimuth = command.Remove(0, 2);
-                            commandCounter++;
                             break;
                         case "EL":
+                            if (elevation.Length == 0) commandCounter++;
                             elevation = command.Remove(0, 2);
-                            commandCounter++;
                             break;
                         case "DN":
+                            if (downLinkFrequency.Length == 0) commandCounter++;
                             downLinkFrequency = command.Remove(0, 2);
-                            commandCounter++;
                             break;
                     }
-                    // This counts recognised tokens, not distinct ones. A repeated prefix counts
-                    // again and can leave a field empty, and converting that empty field then
-                    // throws.
+                    // This counts distinct prefixes. A repeated prefix overwrites its field and
+                    // is not counted again.
                     if (commandCounter == 4) //SN AZ EL DN
                     {
                         break;
@@ -180,7 +179,10 @@ namespace SDRSharp.DDETracker
                 }
                 //In addition to the parsed string, the RAW data is transfered, its easier to parse it in the GUI
                 advargs.RawData = args.Text;
-                advargs.Name = ReplaceESCSymbols(advargs.Name);
+                if (advargs.Name != null)
+                {
+                    advargs.Name = ReplaceESCSymbols(advargs.Name);
+                }
 
                 if (AdviseArrivedEvent != null)
                 {
