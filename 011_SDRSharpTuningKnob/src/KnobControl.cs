@@ -331,7 +331,7 @@ namespace SDRSharp.TuningKnob
 			
 			if(EncoderDirection == EncoderDirectionType.Zero)
 			{
-				EncoderDirection = EncoderDirectionType.Negative;
+				EncoderDirection = EncoderDirectionType.Zero;
 			}
 			else
 			{
