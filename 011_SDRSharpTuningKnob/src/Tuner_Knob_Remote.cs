@@ -110,6 +110,10 @@ namespace SDRSharp.TuningKnob
 
 		private void Tuner_Knob_Remote_Closed(Object sender, System.EventArgs e)
 		{
+			if (__RadioControl != null)
+			{
+				__RadioControl.PropertyChanged -= _RadioControl_PropertyChanged;
+			}
 			_ParentControl.Checked = false;
 		}
 
@@ -240,7 +244,7 @@ namespace SDRSharp.TuningKnob
 			this.Label10.Text = "BANDWIDTH: " + Conversions.ToString(_RadioControl.FilterBandwidth) + " Hz";
 			// Minimum and Maximum are set above first because a TrackBar throws when Value is
 			// outside its range. In WFM, the range reaches 250000.
-			this.BandWidthTrackBar.Value = _RadioControl.FilterBandwidth;
+			this.BandWidthTrackBar.Value = Math.Max(this.BandWidthTrackBar.Minimum, Math.Min(this.BandWidthTrackBar.Maximum, _RadioControl.FilterBandwidth));
 			this.AudioGainTrackBar.Value = _RadioControl.AudioGain;
 			this.CheckBox1.Checked = _RadioControl.SquelchEnabled;
 			// While dragging, the label shows the radio's threshold rather than the thumb
@@ -362,8 +366,8 @@ namespace SDRSharp.TuningKnob
 		}
 
 		/// <summary>
-		/// Only the label follows the slider. The threshold reaches the radio only on mouse
-		/// release.
+		/// Only the label follows the slider. The threshold reaches the radio on mouse release,
+		/// or at once for keyboard and wheel changes.
 		/// </summary>
 		private void TrackBar2_ValueChanged(Object sender, System.EventArgs e)
 		{
@@ -746,6 +750,12 @@ namespace SDRSharp.TuningKnob
 
 		private void SquelchTrackBar_Scroll(Object sender, System.EventArgs e)
 		{
+			if (Control.MouseButtons == MouseButtons.None)
+			{
+				SquelchChanging = false;
+				_RadioControl.SquelchThreshold = SquelchTrackBar.Value;
+				return;
+			}
 			SquelchChanging = true;
 		}
 
