@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using NDde.Client;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace SDRSharp.SatelliteTracker
 {
@@ -97,9 +98,9 @@ namespace SDRSharp.SatelliteTracker
 			// Expects SN"name" AZ.. EL.. DN.. in that order, with the numbers separated by single
 			// spaces.
 			GroupCollection gc = new Regex("SN\"(?<Name>[^\"]*)\" AZ(?<Azimuth>[^ ]+) EL(?<Elevation>[^ ]+) DN(?<DownlinkCorrectedHz>[^ ]+).*").Match(advise).Groups;
-			// A failed match still has one group plus the named ones, so this count test passes
-			// even then and the values come through as empty strings.
-			if ((gc != null) && (gc.Count > 3))
+			// A failed match still has one group plus the named ones, so the count test alone
+			// passes even then; the whole-match group's success is checked as well.
+			if ((gc != null) && gc[0].Success && (gc.Count > 3))
 			{
 				sat = new Satellite();
 				sat.RawData = advise;
@@ -109,8 +110,8 @@ namespace SDRSharp.SatelliteTracker
 					// On a conversion failure the fields not yet set stay 0, so a satellite is
 					// still returned with partial data.
 					sat.DownlinkCorrectedHz = Convert.ToInt64(gc["DownlinkCorrectedHz"].Value);
-					sat.Azimuth = Convert.ToSingle(gc["Azimuth"].Value);
-					sat.Elevation = Convert.ToSingle(gc["Elevation"].Value);
+					sat.Azimuth = Convert.ToSingle(gc["Azimuth"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
+					sat.Elevation = Convert.ToSingle(gc["Elevation"].Value.Replace(',', '.'), CultureInfo.InvariantCulture);
 				}
 				catch (Exception ex)
 				{
