@@ -59,6 +59,7 @@ namespace SDRSharp.AccessibilityPlugin
                     }
                     catch (Exception)
                     {
+                        suppressText = false;
                     }
                     break;
 
