@@ -100,6 +100,7 @@ namespace SDRSharp.AccessibilityPlugin
                                    new Point(meterRectangle.X + ((meterRectangle.Width / 10) * i), meterRectangle.Y + meterRectangle.Height + 5));
 
                     g.FillRectangle(_amberBrush, meterRectangle);
+                    _amberBrush.Dispose();
 
                     // Width + 9 equals X + Width - 1 only while X is 10.
                     g.DrawLine(_Pen, new Point(meterRectangle.X, meterRectangle.Y), new Point(meterRectangle.Width + 9, meterRectangle.Y));
@@ -120,23 +121,27 @@ namespace SDRSharp.AccessibilityPlugin
 
                     // The label offsets were placed by hand to centre the text on the 50-px
                     // quarter ticks. They do not follow meterRectangle.Width.
-                    g.DrawString("0", new Font("Arial", 7), _Brush, new Point(meterRectangle.X - 5, 2));
-                    g.DrawString("25", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 43, 2));
-                    g.DrawString("50", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 93, 2));
-                    g.DrawString("75", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 144, 2));
-                    g.DrawString("100", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 191, 2));
+                    Font _font = new Font("Arial", 7);
+                    Font _boldFont = new Font("Arial", 8, FontStyle.Bold);
+                    g.DrawString("0", _font, _Brush, new Point(meterRectangle.X - 5, 2));
+                    g.DrawString("25", _font, _Brush, new Point(meterRectangle.X + 43, 2));
+                    g.DrawString("50", _font, _Brush, new Point(meterRectangle.X + 93, 2));
+                    g.DrawString("75", _font, _Brush, new Point(meterRectangle.X + 144, 2));
+                    g.DrawString("100", _font, _Brush, new Point(meterRectangle.X + 191, 2));
 
-                    g.DrawString("10", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 13, 30));
-                    g.DrawString("20", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 34, 30));
-                    g.DrawString("30", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 53, 30));
-                    g.DrawString("40", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 73, 30));
+                    g.DrawString("10", _font, _Brush, new Point(meterRectangle.X + 13, 30));
+                    g.DrawString("20", _font, _Brush, new Point(meterRectangle.X + 34, 30));
+                    g.DrawString("30", _font, _Brush, new Point(meterRectangle.X + 53, 30));
+                    g.DrawString("40", _font, _Brush, new Point(meterRectangle.X + 73, 30));
 
-                    g.DrawString("60", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 113, 30));
-                    g.DrawString("70", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 133, 30));
-                    g.DrawString("80", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 153, 30));
-                    g.DrawString("90", new Font("Arial", 7), _Brush, new Point(meterRectangle.X + 173, 30));
+                    g.DrawString("60", _font, _Brush, new Point(meterRectangle.X + 113, 30));
+                    g.DrawString("70", _font, _Brush, new Point(meterRectangle.X + 133, 30));
+                    g.DrawString("80", _font, _Brush, new Point(meterRectangle.X + 153, 30));
+                    g.DrawString("90", _font, _Brush, new Point(meterRectangle.X + 173, 30));
 
-                    g.DrawString("SNR", new Font("Arial", 8, FontStyle.Bold), _Brush, new Point(meterRectangle.X + 163, 2));
+                    g.DrawString("SNR", _boldFont, _Brush, new Point(meterRectangle.X + 163, 2));
+                    _font.Dispose();
+                    _boldFont.Dispose();
 
                     // Only the lower bound is clamped, and the stored value is overwritten as
                     // well.
