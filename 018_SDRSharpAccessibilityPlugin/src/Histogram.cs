@@ -78,19 +78,23 @@ namespace SDRSharp.AccessibilityPlugin
             foreach (float SingleValue in this.valueBuffer)
             {
                 i = i + 1;
-                new DrawPoint(SingleValue, i);
+                this.pointBuffer[(int)i - 1] = new DrawPoint(SingleValue, i);
             }
         }
 
         /// <summary>
-        /// Shifts every value one slot toward index 0 and drops the oldest. The last slot keeps its
-        /// old value.
+        /// Shifts every value one slot toward index 0 and drops the oldest. The last slot receives
+        /// Value.
         /// </summary>
         private void NextBufferValue(float Value)
         {
             for (int i = 0; i < this.valueBuffer.Length - 1; i++)
             {
                 this.valueBuffer[i] = this.valueBuffer[i + 1];
+            }
+            if (this.valueBuffer.Length > 0)
+            {
+                this.valueBuffer[this.valueBuffer.Length - 1] = Value;
             }
         }
 
