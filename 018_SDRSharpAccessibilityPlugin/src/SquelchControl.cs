@@ -28,10 +28,11 @@ namespace SDRSharp.AccessibilityPlugin
             sharpControl.PropertyChanged += SharpControl_PropertyChanged;
             CheckBox1.EnabledChanged += CheckBox1_EnabledChanged;
             CheckBox1.CheckedChanged += CheckBox1_CheckedChanged;
-            // The radio is updated from MouseUp, not CheckedChanged. Programmatic Checked changes
+            // The radio is updated from MouseUp and KeyUp, not CheckedChanged. Programmatic Checked changes
             // made while mirroring the host state therefore never write back to the radio or
             // trigger speech.
             CheckBox1.MouseUp += CheckBox1_MouseUp;
+            CheckBox1.KeyUp += CheckBox1_KeyUp;
             label2.MouseUp += Label2_MouseUp;
             toolTip1.SetToolTip(TrackBar1, "Squelch Level: " + TrackBar1.Value.ToString());
             TrackBar1.MouseEnter += TrackBar1_MouseEnter;
@@ -97,6 +98,14 @@ namespace SDRSharp.AccessibilityPlugin
             }
             catch (Exception)
             {
+            }
+        }
+
+        private void CheckBox1_KeyUp(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Space)
+            {
+                CheckBox1_MouseUp(sender, null);
             }
         }
 
