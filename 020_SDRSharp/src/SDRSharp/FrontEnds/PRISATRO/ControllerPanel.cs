@@ -188,7 +188,7 @@ namespace SDRSharp.FrontEnds.PRISATRO
                 }
             }
             // reorder by decimated sample rates
-            srds.Sort((a, b) => (a.SampleRate >> a.DecimationStages) < (b.SampleRate >> b.DecimationStages) ? 1 : -1);
+            srds.Sort((a, b) => (b.SampleRate >> b.DecimationStages).CompareTo(a.SampleRate >> a.DecimationStages));
             // remove duplicates at decimated sample rates
             List<SampleRateDisplay> srds2 = new List<SampleRateDisplay>();
             uint lastSampleRate = 0;
@@ -203,7 +203,7 @@ namespace SDRSharp.FrontEnds.PRISATRO
                 }
                 lastSampleRate = sampleRate;
             }
-            srds2.Sort((a, b) => (a.SampleRate >> a.DecimationStages) < (b.SampleRate >> b.DecimationStages) ? 1 : -1);
+            srds2.Sort((a, b) => (b.SampleRate >> b.DecimationStages).CompareTo(a.SampleRate >> a.DecimationStages));
 
             SampleRateDisplay[] srdsArray = srds2.ToArray();
             foreach (SampleRateDisplay srd in srdsArray)
