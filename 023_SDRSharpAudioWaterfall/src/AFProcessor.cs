@@ -342,10 +342,13 @@ namespace SDRSharp.AudioWaterfall
                 // A 16000 Hz span at 32000 Hz gives 0.5 * 4096 = 2048 bins, which is capped at
                 // half the bins.
                 int visibleBins = Math.Min(_fftBins/2, (int)((double)(_fftBins) * relativeSpanwidth));
-                _waterfall.Render(_fftSpectrumPtr, visibleBins);
+                if (_fftSpectrumAvailable)
+                {
+                    _waterfall.Render(_fftSpectrumPtr, visibleBins);
 
-                // Lets the worker compute the next spectrum, and wakes it only if it is waiting.
-                _fftSpectrumAvailable = false;
+                    // Lets the worker compute the next spectrum, and wakes it only if it is waiting.
+                    _fftSpectrumAvailable = false;
+                }
                 if (_fftBufferIsWaiting)
                 {
                     _fftBufferIsWaiting = false;

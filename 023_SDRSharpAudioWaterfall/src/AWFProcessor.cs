@@ -390,9 +390,12 @@ namespace SDRSharp.AudioWaterfall
                 // Example: width 6000 Hz at 48000 Hz over 2048 bins gives 512.
                 var realBins = Math.Min(_fftBins / 2, (int)(_fftBins * zoomFactor));
 
-                _Waterfall.Render(_fftSpectrumPtr, realBins);
-                // Clearing the flag tells the worker it may build the next spectrum.
-                _fftSpectrumAvailable = false;
+                if (_fftSpectrumAvailable)
+                {
+                    _Waterfall.Render(_fftSpectrumPtr, realBins);
+                    // Clearing the flag tells the worker it may build the next spectrum.
+                    _fftSpectrumAvailable = false;
+                }
 
                 // Wakes the worker only if it actually went to sleep, so surplus signals do not
                 // pile up on the event.
