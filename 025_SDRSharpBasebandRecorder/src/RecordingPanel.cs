@@ -228,7 +228,7 @@ namespace SDRSharp.BasebandRecorder
             
             // Ensure that the output path is valid, reset if it is a network path
             if (FilePath.StartsWith(@"\\"))
-                FilePath = Application.ExecutablePath;
+                FilePath = Path.GetDirectoryName(Application.ExecutablePath);
             UpdateMaxFileSize();
 
             ifLabel.Text = "IQ: " + string.Format("{0:#,0} Hz", _control.RFBandwidth);
