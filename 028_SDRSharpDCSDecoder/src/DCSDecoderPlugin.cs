@@ -88,6 +88,7 @@ namespace SDRSharp.DCSDecoder
 
                 case "ThemeIsDark":
                     {
+                        if (_guiControl == null) { return; }
                         _guiControl.ChangeColors();
                         break;
                     }
