@@ -36,7 +36,7 @@ namespace SDRSharp.DigitalAudioProcessor
             if (File.Exists(path))
             {
                 // Sharing lets the file be read while another handle has it open.
-                using (var fs = new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var x = new XmlSerializer(typeof(T));
                     return (T)x.Deserialize(fs);
