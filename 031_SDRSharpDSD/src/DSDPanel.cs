@@ -597,6 +597,7 @@ namespace SDRSharp.DSD
                 };
 
                 _dsdProcessX = Process.Start(_dsdProcess);
+                _dsdProcessX.SynchronizingObject = this;
                 _dsdProcessX.EnableRaisingEvents = true;
                 // Exited is raised only when EnableRaisingEvents is set first; CloseDSD then
                 // resets the button when the decoder quits by itself.
