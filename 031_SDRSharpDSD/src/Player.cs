@@ -135,13 +135,14 @@ namespace SDRSharp.DSD
 
             // When the FIFO already holds a second of audio, the new block is dropped and counted
             // rather than written.
-            if (_audioStream.Length >= _maxBufferSize)
+            var audioStream = _audioStream;
+            if (audioStream != null && audioStream.Length >= _maxBufferSize)
             {
                 _lostBuffers++;
             }
-            else if (!_invalidDevice)
+            else if (audioStream != null && !_invalidDevice)
             {
-                _audioStream.Write(buffer, length);
+                audioStream.Write(buffer, length);
             }
 
             // Muting zeroes the shared buffer only after it has been queued for playback, so the
