@@ -55,6 +55,16 @@ namespace SDRSharp.FrequencyLock
             _buttonClick = true;
         }
 
+        protected override void WndProc(ref Message m)
+        {
+            // WM_SYSCOMMAND with SC_CLOSE (system close shortcut) is ignored; the panel controls visibility.
+            if (m.Msg == 0x0112 && ((int)m.WParam & 0xFFF0) == 0xF060)
+            {
+                return;
+            }
+            base.WndProc(ref m);
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)
