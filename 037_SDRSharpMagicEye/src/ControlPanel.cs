@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Reflection;
@@ -132,6 +133,13 @@ namespace SDRSharp.MagicEye
             Matrix matrixRotate = new Matrix();
             matrixRotate.RotateAt(angle, center);
             return matrixRotate;
+        }
+
+        private Bitmap LoadResourceBitmap(string name)
+        {
+            using (Stream s = Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), name))
+            using (Bitmap b = new Bitmap(s))
+                return new Bitmap(b);
         }
 
         private void PaintBand(SpectrumAnalyzer spectrum, Graphics g)
@@ -876,6 +884,10 @@ namespace SDRSharp.MagicEye
 
 
                         g.DrawImage(image0b, (0), (0));
+                        g0.Dispose();
+                        rgn0.Dispose();
+                        gPath0.Dispose();
+                        image0b.Dispose();
 
                         // The dark disc and the cut circle are drawn on g after the layer, so they
                         // sit over it. Here the chord lies a quarter radius above eyeCenter.
@@ -965,6 +977,11 @@ namespace SDRSharp.MagicEye
 
                         if (magiceyedebug)
                             g.DrawPath(lpen, gPath0a);
+                        g0a.Dispose();
+                        rgn0a.Dispose();
+                        gPath0a.Dispose();
+                        gPath0b.Dispose();
+                        image0.Dispose();
 
 
                         break;
@@ -1076,6 +1093,11 @@ namespace SDRSharp.MagicEye
                         g0f.FillPath(magicDark2, gPath1);
 
                         g.DrawImage(image0f, 0, 0);
+                        g0f.Dispose();
+                        rgn0f.Dispose();
+                        gPath0f.Dispose();
+                        gPath1.Dispose();
+                        image0f.Dispose();
 
                         break;
 
@@ -1171,6 +1193,11 @@ namespace SDRSharp.MagicEye
                         g0c.FillPath(magicDark2, gPath2);
 
                         g.DrawImage(image0c, 0, 0);
+                        g0c.Dispose();
+                        rgn0c.Dispose();
+                        gPath0c.Dispose();
+                        gPath2.Dispose();
+                        image0c.Dispose();
 
                         break;
                     case 13: // EM85, UM85
@@ -1264,6 +1291,11 @@ namespace SDRSharp.MagicEye
                         g0d.FillPath(magicDark2, gPath3);
 
                         g.DrawImage(image0d, 0, 0);
+                        g0d.Dispose();
+                        rgn0d.Dispose();
+                        gPath0d.Dispose();
+                        gPath3.Dispose();
+                        image0d.Dispose();
 
                         break;
 
@@ -1403,7 +1435,7 @@ namespace SDRSharp.MagicEye
                         // GetManifestResourceStream returns null when the name does not match, and
                         // the Bitmap constructor then throws. The images are decoded again on
                         // every frame.
-                        Bitmap L = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "MEinductor00.jpg"));
+                        Bitmap L = LoadResourceBitmap("MEinductor00.jpg");
                         float scale0 = Math.Min(maxWidth0 / L.Width, maxHeight0 / L.Height);
 
                         // ******  image Bridge  ...general font
@@ -1413,14 +1445,14 @@ namespace SDRSharp.MagicEye
                         rectangle6.Height = diameter / 3;
                         float maxWidth1 = rectangle6.Width;
                         float maxHeight1 = rectangle6.Height;
-                        Bitmap t = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "me-bridge.jpg"));
+                        Bitmap t = LoadResourceBitmap("me-bridge.jpg");
                         float scale1 = Math.Min(maxWidth1 / t.Width, maxHeight1 / t.Height);
                         int scaledW1 = (int)(t.Width * scale1);
                         int scaledH1 = (int)(t.Height * scale1);
                         // ******  image SNR Meter Panel  ...basic layer on the STD
                         float maxWidthSNR = diameter;
                         float maxHeightSNR = diameter;
-                        Bitmap q = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "snr.jpg"));
+                        Bitmap q = LoadResourceBitmap("snr.jpg");
                         // Uniform scale so the whole panel image fits a diameter-wide square. The
                         // draw below centres it in rect. Example: a 400×300 image with diameter
                         // 130 gives scale 0.325, drawn 130×97 and shifted 16 px down.
@@ -1479,6 +1511,15 @@ namespace SDRSharp.MagicEye
 
                         // -------- combined image --------
                         g.DrawImage(image0e, 0, 0);
+                        gk.Dispose();
+                        imagek.Dispose();
+                        g0e.Dispose();
+                        rgn0e.Dispose();
+                        gPath0e.Dispose();
+                        image0e.Dispose();
+                        L.Dispose();
+                        t.Dispose();
+                        q.Dispose();
 
                         if (magiceyedebug && !signalDBGCHKBox.Checked)
                         {
@@ -1621,7 +1662,7 @@ namespace SDRSharp.MagicEye
                         gk2.SmoothingMode = SmoothingMode.HighQuality;
                         float maxWidth0b= diameter;
                         float maxHeight0b = diameter;
-                        Bitmap L2 = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "MEinductor00.jpg"));
+                        Bitmap L2 = LoadResourceBitmap("MEinductor00.jpg");
                         float scale0b = Math.Min(maxWidth0b / L2.Width, maxHeight0b / L2.Height);
 
                         // ******  image Bridge ...general font
@@ -1631,7 +1672,7 @@ namespace SDRSharp.MagicEye
                         rectangle6.Height = diameter / 3;
                         float maxWidth1b = rectangle6.Width;
                         float maxHeight1b = rectangle6.Height;
-                        Bitmap t2 = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "me-bridge.jpg"));
+                        Bitmap t2 = LoadResourceBitmap("me-bridge.jpg");
                         float scale1b = Math.Min(maxWidth1b / t2.Width, maxHeight1b / t2.Height);
                         int scaledW1b = (int)(t2.Width * scale1b);
                         int scaledH1b = (int)(t2.Height * scale1b);
@@ -1639,7 +1680,7 @@ namespace SDRSharp.MagicEye
                         // ******  image SNR Meter Panel  ...basic layer on the STD
                         float maxWidthSNR2 = diameter;
                         float maxHeightSNR2 = diameter;
-                        Bitmap q2 = new Bitmap(Assembly.GetExecutingAssembly().GetManifestResourceStream(GetType(), "snr-sepia.jpg"));
+                        Bitmap q2 = LoadResourceBitmap("snr-sepia.jpg");
                         float scaleSNR2 = Math.Min(maxWidthSNR2 / q2.Width, maxHeightSNR2 / q2.Height);
 
 
@@ -1687,6 +1728,15 @@ namespace SDRSharp.MagicEye
 
                         // -------- combined image --------
                         g.DrawImage(image0e2, 0, 0);
+                        gk2.Dispose();
+                        imagek2.Dispose();
+                        g0e2.Dispose();
+                        rgn0e2.Dispose();
+                        gPath0e2.Dispose();
+                        image0e2.Dispose();
+                        L2.Dispose();
+                        t2.Dispose();
+                        q2.Dispose();
 
                         if (magiceyedebug && !signalDBGCHKBox.Checked)
                         {
