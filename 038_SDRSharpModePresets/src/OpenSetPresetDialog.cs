@@ -567,6 +567,10 @@ namespace SDRSharp.ModePresets
                     this.Text = "Pre-set button: " + _currentPresetIdx;
                     OpenSetPresetDialog_Load(null, null);
                 }
+                else if (_currentPresetIdx == _moveToIndex)
+                {
+                    OpenSetPresetDialog_Load(null, null);
+                }
                 else
                 {
                     updateCombos();
