@@ -173,8 +173,11 @@ namespace SDRSharp.OmniRigSync
                                     case Radio.DetectorType.WFM: { desiredMode = RigParamX.PM_FM; break; }
                                 }
                                 // Only write the mode when it differs, so a rig mode event does
-                                // not bounce back as a fresh set.
-                                if (desiredMode != RigParamX.PM_UNKNOWN && desiredMode != Rig.Mode)
+                                // not bounce back as a fresh set. A data mode counts as the same
+                                // as plain SSB on its sideband.
+                                if (desiredMode != RigParamX.PM_UNKNOWN && desiredMode != Rig.Mode
+                                    && !(desiredMode == RigParamX.PM_SSB_U && Rig.Mode == RigParamX.PM_DIG_U)
+                                    && !(desiredMode == RigParamX.PM_SSB_L && Rig.Mode == RigParamX.PM_DIG_L))
                                 {
                                     Rig.Mode = desiredMode;
                                 }
