@@ -83,7 +83,7 @@ namespace SDRSharp.PanView
 		// Constructor
 		public BobMeter(int meterType, int meterSize)
 		{
-			Load(2, 100);
+			Load(meterType, meterSize);
 		}
 
 		public void Load(int meterType, int meterSize)
