@@ -402,8 +402,8 @@ namespace SDRSharp.PanView
                 // The Graphics was created from _cdc, so it is disposed before the DC and bitmap
                 // are deleted.
                 _graphics.Dispose();
+                BitmapHelper.DeleteDC(_cdc);
                 BitmapHelper.DeleteObject(_hbm);
-                BitmapHelper.DeleteObject(_cdc);
                 _hbm = IntPtr.Zero;
                 _cdc = IntPtr.Zero;
 
