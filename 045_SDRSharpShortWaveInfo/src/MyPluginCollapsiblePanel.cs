@@ -684,7 +684,7 @@ namespace SDRSharp.ShortWaveInfo
                 if (_parse.AokiList.StationList.ContainsKey(freqValue) == true)
                 {
                     int d = (int)DateTime.Now.DayOfWeek + 1;
-                    int bit = ((d & 7) == 0) ? 1 : (d & 7);
+                    int bit = ((d - 1) == 0) ? 7 : (d - 1);
                     foreach (StationEntry item in _parse.AokiList.StationList[freqValue].Stations)
                     {
                         int s = Convert.ToInt16(item.utcstart);
@@ -1108,6 +1108,7 @@ namespace SDRSharp.ShortWaveInfo
 
             try
             {
+                _srTimer1.SynchronizingObject = this;
                 _srTimer1.Interval = 100;
                 _srTimer1.AutoReset = true;
                 _srTimer1.Elapsed += new ElapsedEventHandler(timer1Proc);
