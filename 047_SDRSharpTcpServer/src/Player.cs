@@ -83,13 +83,13 @@ namespace SDRSharp.TcpServer {
             if (_resampler != null) {
                 _resampler = null;
             }
-            if (_tcpServer != null) {
-                _tcpServer.Stop();
-                _tcpServer = null;
-            }
             if (_tcpPlayerThread != null) {
                 _tcpPlayerThread.Join();
                 _tcpPlayerThread = null;
+            }
+            if (_tcpServer != null) {
+                _tcpServer.Stop();
+                _tcpServer = null;
             }
             _sampleRate = 0;
             _bufferSizeInPercent = 0;
@@ -127,15 +127,17 @@ namespace SDRSharp.TcpServer {
         private unsafe void AudioSamplesIn(float* buffer, double samplerate, int length) {
             // The resampler is rebuilt on the first chunk after Start and whenever the input rate
             // changes; rates outside (0, 400 kHz] are dropped before any state is touched.
-            if (_tcpServer == null || samplerate != _sampleRate) {
+            var resampler = _resampler;
+            if (_tcpServer == null || resampler == null || samplerate != _sampleRate) {
                 if (samplerate <= 0 || samplerate > 400000.0) {
                     return;
                 }
                 _sampleRate = samplerate;
                 _maxBufferSize = OutputSamplerate;
-                _resampler = new Resampler(_sampleRate, OutputSamplerate, 160, 0.45);
+                resampler = new Resampler(_sampleRate, OutputSamplerate, 160, 0.45);
+                _resampler = resampler;
             }
-            var l = _resampler.Process(buffer, _resampleBufferPtr, length);
+            var l = resampler.Process(buffer, _resampleBufferPtr, length);
             // The queue is capped at one second of output; a chunk that would push it past 48000
             // samples is discarded whole and counted as lost, never partly written.
             if (_audioStream.Length > _maxBufferSize - l) {
