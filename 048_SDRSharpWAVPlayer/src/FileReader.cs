@@ -82,7 +82,7 @@ namespace SDRSharp.WAVPlayer
             }
 
             /// <summary>
-            /// The finalizer and Dispose only suppress finalization; the file stream and unsafe
+            /// The finalizer and Dispose close the file stream and suppress finalization; the unsafe
             /// buffers are not released here.
             /// </summary>
             ~FileReader()
@@ -92,6 +92,10 @@ namespace SDRSharp.WAVPlayer
 
             public void Dispose()
             {
+                if (_fileStream != null)
+                {
+                    _fileStream.Close();
+                }
                 GC.SuppressFinalize(this);
             }
 
@@ -130,13 +134,12 @@ namespace SDRSharp.WAVPlayer
 
                 if (_paddingSamples != 0)
                 {
-                    // The buffer is sized in bytes (frames × blockAlign), but the loop below fills
-                    // only the first _paddingSamples bytes; the rest keep whatever
-                    // UnsafeBuffer.Create leaves there.
+                    // The buffer is sized in bytes (frames × blockAlign), and the loop below fills
+                    // every byte of it.
                     _paddingBuffer = UnsafeBuffer.Create(_paddingSamples * _blockAlign, sizeof(byte));
                     _paddingBufferPtr = (byte*)_paddingBuffer;
 
-                    for (int i = 0; i < _paddingSamples; i++)
+                    for (int i = 0; i < _paddingSamples * _blockAlign; i++)
                     {
                         // For 8-bit PCM (blockAlign 2), 128 is the unsigned midpoint and FillIQ
                         // turns it into 0. Other formats use 0 bytes for silence.
@@ -225,12 +228,17 @@ namespace SDRSharp.WAVPlayer
                         {
                             if (_lastRealIq == false)
                             {
-                                // Only the tail is read, but FillIQ converts all `length` frames,
-                                // so frames past the tail come from bytes left in the buffer by
-                                // the previous read.
-                                _fileStream.Read(_byteArray, 0, (int)((_samplesCount - _currentPosition) * _blockAlign)); // Прочитать семпла
+                                // Only the tail is read and converted; frames past the tail are
+                                // set to zero.
+                                int tailSamples = (int)(_samplesCount - _currentPosition);
+                                _fileStream.Read(_byteArray, 0, tailSamples * _blockAlign); // Прочитать семпла
                                 _currentPosition = _samplesCount;
-                                FillIQ(iqBuffer, _byteBufferPtr, length, swapIQ);
+                                FillIQ(iqBuffer, _byteBufferPtr, tailSamples, swapIQ);
+                                for (int i = tailSamples; i < length; i++)
+                                {
+                                    iqBuffer[i].Real = 0;
+                                    iqBuffer[i].Imag = 0;
+                                }
                             }
 
                             // With looping on, padding is skipped and playback restarts through
@@ -635,7 +643,7 @@ namespace SDRSharp.WAVPlayer
                         return false;
                     }
 
-                    _fileStream.Seek(chunkLength, SeekOrigin.Current);
+                    _fileStream.Seek(chunkLength + (chunkLength & 1), SeekOrigin.Current);
                 }
 
                 return true;
