@@ -581,6 +581,12 @@ namespace SDRSharp.Tests
             squelchBox.Checked = true;
             MouseUp(squelchBox, MouseButtons.Left);
             Assert.True(_control.SquelchEnabled);
+            Invoke(squelchBox, "OnKeyDown", new KeyEventArgs(Keys.Space));
+            Invoke(squelchBox, "OnKeyUp", new KeyEventArgs(Keys.Space));
+            Assert.False(squelchBox.Checked);
+            Assert.False(_control.SquelchEnabled);
+            squelchBox.Checked = true;
+            MouseUp(squelchBox, MouseButtons.Left);
             Scroll(Find<TrackBar>(squelch, "TrackBar1"), 35);
             Assert.Equal(35, _control.SquelchThreshold);
 

@@ -22,6 +22,7 @@ namespace SDRSharp.Tests
     {
         private const int SsbU = 0x2000000;
         private const int SsbL = 0x4000000;
+        private const int DigU = 0x8000000;
         private const int Am = 0x20000000;
         private const int Fm = 0x40000000;
 
@@ -97,6 +98,12 @@ namespace SDRSharp.Tests
 
             Assert.True(IQRecorder.PumpUntil(() => control.Frequency == 7074000 && control.DetectorType == DetectorType.LSB), control.Frequency + " " + control.DetectorType + " " + _rigs.Frequency(1));
             Assert.True(IQRecorder.PumpUntil(() => Find<Label>(plugin, "rigFreqModeLabel").Text == "7.074.000 Hz (LSB)"), Find<Label>(plugin, "rigFreqModeLabel").Text);
+
+            // A data mode puts the host on its sideband, and the rig keeps the data mode.
+            _rigs.Send("MODE 1 " + DigU);
+            Assert.True(IQRecorder.PumpUntil(() => control.DetectorType == DetectorType.USB));
+            control.Frequency = 7075000;
+            Assert.True(_rigs.WaitFor(1, 7075000, DigU));
         }
 
         [Fact]

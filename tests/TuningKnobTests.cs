@@ -105,6 +105,13 @@ namespace SDRSharp.Tests
             Assert.Equal(100002000, control.Frequency);
             turn(-10);
             Assert.Equal(100001000, control.Frequency);
+
+            // Clicks that do not turn the knob do not tune.
+            for (var i = 0; i < 10; i++)
+            {
+                Mouse(knob, "OnMouseUp", MouseButtons.Left, new Point(5, 5));
+            }
+            Assert.Equal(100001000, control.Frequency);
         }
 
         [Fact]

@@ -108,6 +108,27 @@ namespace SDRSharp.Tests
         }
 
         [Fact]
+        public void AnOddLengthChunkIsSkippedWithItsPadByte()
+        {
+            var path = TempFile();
+            using (var writer = new BinaryWriter(File.Create(path)))
+            {
+                writer.Write("RIFFxxxxWAVELIST".ToCharArray());
+                writer.Write(3);
+                writer.Write(new byte[] { 1, 2, 3, 0 });
+                WriteFormat(writer, 2, 16, false, 8000);
+                writer.Write("data".ToCharArray());
+                writer.Write(16000);
+                writer.Write(new byte[16000]);
+            }
+            var player = new WAVFileIO();
+
+            player.OpenFile(path);
+
+            Assert.Equal(8000, player.Samplerate);
+        }
+
+        [Fact]
         public void ThePictureOfTheFileShowsTheCarrierFromWhereItStarts()
         {
             // Ten seconds of faint noise, with a carrier 12 kHz above the centre from half-way on.
