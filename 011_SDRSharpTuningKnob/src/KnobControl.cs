@@ -329,14 +329,7 @@ namespace SDRSharp.TuningKnob
 			
 			this.Cursor = System.Windows.Forms.Cursors.Default;
 			
-			if(EncoderDirection == EncoderDirectionType.Zero)
-			{
-				EncoderDirection = EncoderDirectionType.Zero;
-			}
-			else
-			{
-				EncoderDirection = EncoderDirectionType.Zero;
-			}
+			EncoderDirection = EncoderDirectionType.Zero;
 		}
 
 		protected override void OnMouseDoubleClick(MouseEventArgs e)
