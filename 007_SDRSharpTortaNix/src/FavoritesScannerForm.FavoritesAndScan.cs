@@ -777,8 +777,6 @@ namespace SDRSharp.TortaNix
             ScanEntry e = it.Tag as ScanEntry;
             return e != null && checkedKeys.Contains(e.Key) && !IsIgnored(e);
         }
-        private int resumeIndex = -1;
-
         private void Advance()
         {
             // Advance also restarts scanning, which is how the panel's Next and Resume commands

@@ -64,6 +64,7 @@ namespace SDRSharp.TortaNix
         /// </summary>
         private int index = -1;
         private int priorityCursor = -1;
+        private int resumeIndex = -1;
         private int resumeSeconds = 5;
         /// <summary>
         /// Listen duration text as shown in listenDuration: "AUTO", "5 s", "10 s", "30 s" or
