@@ -420,10 +420,20 @@ namespace SDRSharp.Tests
             Assert.Equal("137912500 Hz", Find<Label>("frequencyValueLbl").Text);
             Assert.Equal("WXTrack", Utils.GetStringSetting("DDESelectedTracker", null));
 
-            // The dialog opens again with the choice.
-            TrackerRig.InDialog<DdeTrackingConfigForm>(() => Find<Button>("optionBtn").PerformClick(),
-                dialog => Assert.True(TrackerRig.Find<RadioButton>(dialog, "wxTrackRadioBtn").Checked));
+            // The dialog opens again with the choice, and a typed item is kept across a switch and
+            // stored on close.
+            TrackerRig.InDialog<DdeTrackingConfigForm>(() => Find<Button>("optionBtn").PerformClick(), dialog =>
+            {
+                Assert.True(TrackerRig.Find<RadioButton>(dialog, "wxTrackRadioBtn").Checked);
+                TrackerRig.Find<TextBox>(dialog, "itemTb").Text = "Tracking2";
+                TrackerRig.Find<RadioButton>(dialog, "orbitronRadioBtn").PerformClick();
+                Assert.Equal("TrackingData", TrackerRig.Find<TextBox>(dialog, "itemTb").Text);
+                TrackerRig.Find<RadioButton>(dialog, "wxTrackRadioBtn").PerformClick();
+                Assert.Equal("Tracking2", TrackerRig.Find<TextBox>(dialog, "itemTb").Text);
+            });
             Assert.True(_window.Enabled);
+            Assert.Equal("Tracking2", Utils.GetStringSetting("DDEWXTrackItem", null));
+            Assert.Equal("TrackingData", Utils.GetStringSetting("DDEOrbitronItem", null));
         }
 
         [Fact]

@@ -50,8 +50,8 @@ namespace SDRSharp.DDETracker
 
 
         /// <summary>
-        /// Returns what the box shows. Typing here never changes the readonly fields, and those
-        /// fields are all that SaveSettings writes.
+        /// Returns what the box shows. Typing here changes the checked tracker's field, which
+        /// SaveSettings writes and a switch back to that tracker shows again.
         /// </summary>
         public string ApplicationName
         {
@@ -108,17 +108,17 @@ namespace SDRSharp.DDETracker
             Utils.SaveSetting("DDESelectedTracker", selTracker);
         }
 
-        private readonly string _wxAppName;
-        private readonly string _wxItem;
-        private readonly string _wxTopic;
+        private string _wxAppName;
+        private string _wxItem;
+        private string _wxTopic;
 
-        private readonly string _orbAppName;
-        private readonly string _orbItem;
-        private readonly string _orbTopic;
+        private string _orbAppName;
+        private string _orbItem;
+        private string _orbTopic;
 
-        private readonly string _satAppName;
-        private readonly string _satTopic;
-        private readonly string _satItem;
+        private string _satAppName;
+        private string _satTopic;
+        private string _satItem;
 
 
         /// <summary>
@@ -143,6 +143,58 @@ namespace SDRSharp.DDETracker
                 appNameTb.Text = _satAppName;
                 topicTb.Text = _satTopic;
                 itemTb.Text = _satItem;
+            }
+        }
+
+        /// <summary>
+        /// Filling the boxes on a switch writes back the values they came from, as the switch's
+        /// handler and these read the buttons in the same order.
+        /// </summary>
+        private void AppNameTb_TextChanged(object sender, EventArgs e)
+        {
+            if (wxTrackRadioBtn.Checked)
+            {
+                _wxAppName = appNameTb.Text;
+            }
+            else if (orbitronRadioBtn.Checked)
+            {
+                _orbAppName = appNameTb.Text;
+            }
+            else if (satPc32RadioBtn.Checked)
+            {
+                _satAppName = appNameTb.Text;
+            }
+        }
+
+        private void TopicTb_TextChanged(object sender, EventArgs e)
+        {
+            if (wxTrackRadioBtn.Checked)
+            {
+                _wxTopic = topicTb.Text;
+            }
+            else if (orbitronRadioBtn.Checked)
+            {
+                _orbTopic = topicTb.Text;
+            }
+            else if (satPc32RadioBtn.Checked)
+            {
+                _satTopic = topicTb.Text;
+            }
+        }
+
+        private void ItemTb_TextChanged(object sender, EventArgs e)
+        {
+            if (wxTrackRadioBtn.Checked)
+            {
+                _wxItem = itemTb.Text;
+            }
+            else if (orbitronRadioBtn.Checked)
+            {
+                _orbItem = itemTb.Text;
+            }
+            else if (satPc32RadioBtn.Checked)
+            {
+                _satItem = itemTb.Text;
             }
         }
 
