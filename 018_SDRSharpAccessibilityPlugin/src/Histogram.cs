@@ -109,7 +109,7 @@ namespace SDRSharp.AccessibilityPlugin
                 e.Graphics.FillRectangle(p, new RectangleF(0, 0, this.Width, this.Height));
             }
 
-            NextBufferValue(2.0F);
+            NextBufferValue(this.MeterValue);
             FillPointBuffer();
 
             if (this._suspendDrawing == true)
