@@ -57,7 +57,7 @@ namespace SDRSharp.DDETracker
             this.appNameTb.Size = new System.Drawing.Size(154, 20);
             this.appNameTb.TabIndex = 3;
             this.appNameTb.Text = "WxTrack";
-            this.appNameTb.TextChanged += new System.EventHandler(this.AppNameTb_TextChanged);
+            this.appNameTb.TextChanged += new System.EventHandler(this.Box_TextChanged);
             // 
             // label2
             // 
@@ -75,7 +75,7 @@ namespace SDRSharp.DDETracker
             this.topicTb.Size = new System.Drawing.Size(154, 20);
             this.topicTb.TabIndex = 5;
             this.topicTb.Text = "Tracking";
-            this.topicTb.TextChanged += new System.EventHandler(this.TopicTb_TextChanged);
+            this.topicTb.TextChanged += new System.EventHandler(this.Box_TextChanged);
             // 
             // label3
             // 
@@ -93,7 +93,7 @@ namespace SDRSharp.DDETracker
             this.itemTb.Size = new System.Drawing.Size(154, 20);
             this.itemTb.TabIndex = 7;
             this.itemTb.Text = "Tracking";
-            this.itemTb.TextChanged += new System.EventHandler(this.ItemTb_TextChanged);
+            this.itemTb.TextChanged += new System.EventHandler(this.Box_TextChanged);
             // 
             // groupBox1
             // 

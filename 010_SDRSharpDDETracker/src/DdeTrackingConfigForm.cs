@@ -147,54 +147,38 @@ namespace SDRSharp.DDETracker
         }
 
         /// <summary>
-        /// Filling the boxes on a switch writes back the values they came from, as the switch's
-        /// handler and these read the buttons in the same order.
+        /// Raised by all three boxes. Filling the boxes on a switch writes back the values they
+        /// came from, as the switch's handler and this one read the buttons in the same order.
         /// </summary>
-        private void AppNameTb_TextChanged(object sender, EventArgs e)
+        private void Box_TextChanged(object sender, EventArgs e)
         {
             if (wxTrackRadioBtn.Checked)
             {
-                _wxAppName = appNameTb.Text;
+                KeepBox(sender, ref _wxAppName, ref _wxTopic, ref _wxItem);
             }
             else if (orbitronRadioBtn.Checked)
             {
-                _orbAppName = appNameTb.Text;
+                KeepBox(sender, ref _orbAppName, ref _orbTopic, ref _orbItem);
             }
             else if (satPc32RadioBtn.Checked)
             {
-                _satAppName = appNameTb.Text;
+                KeepBox(sender, ref _satAppName, ref _satTopic, ref _satItem);
             }
         }
 
-        private void TopicTb_TextChanged(object sender, EventArgs e)
+        private void KeepBox(object box, ref string appName, ref string topic, ref string item)
         {
-            if (wxTrackRadioBtn.Checked)
+            if (box == appNameTb)
             {
-                _wxTopic = topicTb.Text;
+                appName = appNameTb.Text;
             }
-            else if (orbitronRadioBtn.Checked)
+            else if (box == topicTb)
             {
-                _orbTopic = topicTb.Text;
+                topic = topicTb.Text;
             }
-            else if (satPc32RadioBtn.Checked)
+            else if (box == itemTb)
             {
-                _satTopic = topicTb.Text;
-            }
-        }
-
-        private void ItemTb_TextChanged(object sender, EventArgs e)
-        {
-            if (wxTrackRadioBtn.Checked)
-            {
-                _wxItem = itemTb.Text;
-            }
-            else if (orbitronRadioBtn.Checked)
-            {
-                _orbItem = itemTb.Text;
-            }
-            else if (satPc32RadioBtn.Checked)
-            {
-                _satItem = itemTb.Text;
+                item = itemTb.Text;
             }
         }
 
