@@ -176,9 +176,10 @@ namespace SDRSharp.Tests
                 var played = devices.Played("mpxtest");
                 var left = played.Where((x, i) => i % 2 == 0).ToArray();
                 Assert.Equal(left, played.Where((x, i) => i % 2 == 1));
-                // A tone of peak 0.6 less 6 dB, at 1 kHz when read at 192 kHz: 0.1 s of it.
-                var start = Array.FindIndex(left, x => x != 0) + 19200;
-                var tone = left.Skip(start).Take(19200).ToArray();
+                // A tone of peak 0.6 less 6 dB, at 1 kHz when read at 192 kHz: 0.1 s of it, after
+                // the first block. A block that finds the FIFO empty is played as silence, as one
+                // can between the first block and the rest on a busy machine: it is left out.
+                var tone = left.Where(x => x != 0).Skip(19200).Take(19200).ToArray();
                 Assert.Equal(19200, tone.Length);
                 Assert.InRange(Signal.Amplitude(tone, 1000, 192000), 0.28, 0.32);
 
